@@ -35,7 +35,7 @@ public class JSON : HttpManager
             value = Encoding.UTF8.GetBytes(jsonString);
         }
 
-        if (encrypt != Aes.Type.Non && useEncrypt)
+        if (encrypt != Aes.Type.None && useEncrypt)
         {
             try
             {

@@ -57,7 +57,7 @@ public class StageManager : SA_Singleton<StageManager>
             }
             guideGroupCount++;
         }
-        for (StageData.AppearGroup group = StageData.AppearGroup.boss_10; group < StageData.AppearGroup.bossMAX; group++)
+        for (StageData.AppearGroup group = StageData.AppearGroup.boss_10; group < StageData.AppearGroup.OutOfIndex; group++)
         {
             guidLines.Add(group, new List<GuideLine>());
             GuideLine[] guideLines = guideLIne_Group[guideGroupCount].GetComponentsInChildren<GuideLine>(true);

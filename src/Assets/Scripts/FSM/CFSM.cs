@@ -56,7 +56,7 @@ public abstract class CFSM
 	// 입력 발생시 정보를 저장
 	// nInputID : 입력 ID
 	// param : 입력과 관련한 파라미터
-	public static void SendFSMMessage(TObject tObject, FSM_INPUT nInputID, float stateTotalTime, object param = null)
+	public static void SendFSMMessage(TObject tObject, FSM_INPUT nInputID, float stateTotalTime = 0f, object param = null)
 	{
 		if( tObject != null )
 		{

@@ -9,7 +9,7 @@ public class CState_Hunter_Fix : CState_Hunter_Base
 
 	public override void OnEnd ()
 	{
-		if( ownerHunter.hunterType == HUNTER_TYPE.HUNTER)
+		if( ownerHunter.hunterType == HunterObject.HunterType.hunter)
 		{
 			messageUI.AddMessage(MessageUI.MessageType.Hunter, LangPack.Get(string.Format("hunter_rampart_message_{0}", Util.Rand(1, 7))));
 		}

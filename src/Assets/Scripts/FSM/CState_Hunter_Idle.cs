@@ -22,7 +22,7 @@ public class CState_Hunter_Idle : CState_Hunter_Base
 	public override void OnUpdate()
 	{
 		ownerHunter.HPRecoveryForTick();
-		if( ownerHunter.hunterType == HUNTER_TYPE.HUNTER )
+		if( ownerHunter.hunterType == HunterObject.HunterType.hunter )
 		{
 			if( mStateTimer > 10 )
 			{

@@ -115,7 +115,7 @@ public class MenuUI : baseUI
     // Button Control
     private void _UpdateButtons()
     {
-        langButton.spriteName = LangPack.langType == LangType.Korean ? "btn_korean" : "btn_english";
+        langButton.spriteName = LangPack.langType == LangPack.LangType.KOR ? "btn_korean" : "btn_english";
 
         bgmButton.normalSprite = PlayerPrefsManager.IsOnMusic() ? "btn_bgm_on" : "btn_bgm_off";
         soundButton.normalSprite = PlayerPrefsManager.IsOnSFX() ? "btn_sound_on" : "btn_sound_off";

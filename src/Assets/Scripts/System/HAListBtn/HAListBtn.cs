@@ -263,7 +263,7 @@ public class HAListBtn : MonoBehaviour
                 case RuntimePlatform.WindowsEditor:
                 case RuntimePlatform.Android:
                     {
-                        if (LangPack.langType == LangPack.LangType.K_KOREA)
+                        if (LangPack.langType == LangPack.LangType.KOR)
                         {
                             if (won > 0 && wealthCount < 2)
                             {

@@ -1,0 +1,8 @@
+// The game's own guide-line point (its source was missing): a waypoint of a GuideLine and the speed
+// a monster walks on from it.
+using UnityEngine;
+
+public class GuidePoint : MonoBehaviour
+{
+	public float moveSpeed = 1f;
+}

@@ -1,0 +1,8 @@
+// The game's own map component (its source was missing): sits on each Map/stage_{n} prefab and
+// gives the sky colour StageManager paints behind it.
+using UnityEngine;
+
+public class MapObject : MonoBehaviour
+{
+	public Color skyColor;
+}

@@ -1,0 +1,37 @@
+// The game's own FSM definitions (the source file was missing).
+// Every Transition() casts an FSM_INPUT to an FSM_STATE, so FSM_INPUT_ID_X has the value of FSM_STATE_ID_X.
+
+// state ids
+public enum FSM_STATE
+{
+	FSM_STATE_ID_HIDE = 0,
+	FSM_STATE_ID_IDLE,
+	FSM_STATE_ID_MOVE,
+	FSM_STATE_ID_ATTACK,
+	FSM_STATE_ID_DIE,
+	FSM_STATE_ID_FIX,
+	FSM_STATE_ID_TIRED,
+	FSM_STATE_ID_READY,
+}
+
+// input ids (same numbers as the states they lead to)
+public enum FSM_INPUT
+{
+	FSM_INPUT_ID_IDLE = (int)FSM_STATE.FSM_STATE_ID_IDLE,
+	FSM_INPUT_ID_MOVE = (int)FSM_STATE.FSM_STATE_ID_MOVE,
+	FSM_INPUT_ID_ATTACK = (int)FSM_STATE.FSM_STATE_ID_ATTACK,
+	FSM_INPUT_ID_DIE = (int)FSM_STATE.FSM_STATE_ID_DIE,
+	FSM_INPUT_ID_FIX = (int)FSM_STATE.FSM_STATE_ID_FIX,
+	FSM_INPUT_ID_TIRED = (int)FSM_STATE.FSM_STATE_ID_TIRED,
+	FSM_INPUT_ID_READY = (int)FSM_STATE.FSM_STATE_ID_READY,
+}
+
+// steps of a state (CState.Update)
+public enum STATE_STEP
+{
+	STATE_STEP_ENTER,
+	STATE_STEP_UPDATE,
+	STATE_STEP_END,
+	STATE_STEP_ENTER2,
+	STATE_STEP_UPDATE2,
+}
