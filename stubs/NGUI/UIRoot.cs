@@ -1,5 +1,5 @@
-// Stand-in for NGUI (UI library and renderer, plain stand-in): UIRoot lists the enabled roots, scales its UI so
-// manualHeight pixels span 2 world units (as NGUI's fixed-size roots do), and broadcasts messages to every root.
+// Stand-in for NGUI (UI library and renderer, plain stand-in): UIRoot lists the enabled roots, keeps manualHeight
+// (nothing is drawn) and broadcasts messages to every root.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,13 +23,4 @@ public class UIRoot : MonoBehaviour
 
     void OnEnable() { list.Add(this); }
     void OnDisable() { list.Remove(this); }
-    void Start() { UpdateScale(); }
-    void Update() { UpdateScale(); }
-
-    void UpdateScale()
-    {
-        if (manualHeight <= 0) return;
-        float size = 2f / manualHeight;
-        transform.localScale = new Vector3(size, size, size);
-    }
 }

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+// The engine stand-in is one process-wide frame loop: tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test boots the game from the host's scene with empty save data, as a first run.
+public abstract class GameTest : IDisposable
+{
+    protected readonly GameScene scene;
+
+    protected GameTest()
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "hunter-tests", Guid.NewGuid().ToString("N"));
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Advertisement.TestSetReady(false);
+        PopupUI.popupStack.Clear();
+        scene = GameScene.Load();
+        Frames(1);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+    }
+
+    protected static void Frames(int n) { Program.Run(n); }
+
+    protected static void Seconds(float s) { Program.Run(Mathf.CeilToInt(s * 30f)); }
+
+    protected static void Click(string name)
+    {
+        UIButton button = Program.FindButton(name);
+        Assert.True(button != null, "no active button " + name);
+        Program.Click(button);
+    }
+
+    // title start, then the first-run tutorial popup is closed
+    protected void StartGame()
+    {
+        Click("StartButton");
+        Click("OKButton");
+        Seconds(0.5f);
+    }
+
+    protected HAObject[] Rows() { return Program.Rows(scene); }
+
+    protected HAObject Row(string title)
+    {
+        return Rows().First(r => r.titleLabel.text == title);
+    }
+
+    protected static MonsterObject[] Monsters()
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(MonsterObject)).Cast<MonsterObject>().Where(m => m.isActive).ToArray();
+    }
+
+    // spawns one monster of the given id through the stage's own respawn path
+    protected static MonsterObject Spawn(int monsterID, StageData.AppearGroup group = StageData.AppearGroup.Group_A)
+    {
+        return ObjectManager.Instance.RespawnMonster(new StageData.RespawnInfo(group, 1, MonsterTable.GetMonsterData(monsterID)), 99);
+    }
+
+    // a finger on the field at the monster's screen position, then lifted
+    protected void TapOn(MonsterObject monster)
+    {
+        Vector3 p = scene.ingameCamera.WorldToScreenPoint(monster.transform.position);
+        Program.Touch(TouchPhase.Began, p.x, p.y);
+        Program.Touch(TouchPhase.Ended, p.x, p.y);
+    }
+
+    protected static void Give(long meat, long gold, long godStone)
+    {
+        UserRecord.wealthRecord.IncreaseWealth(meat, gold, godStone, "0");
+    }
+}
