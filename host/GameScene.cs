@@ -88,12 +88,14 @@ public class GameScene
             stageManager.guideLIne_Group[i] = group;
             for (int line = 0; line < 2; line++)
             {
+                // a zig-zag down toward the wall, then off the field; a boss comes down to fight, then leaves
                 float x = (i < 5 ? -2.4f + 1.2f * i : 0f) + (line == 0 ? -0.3f : 0.3f);
+                float[] ys = i < 5 ? new[] { 4.2f, 2.0f, -0.5f, -3.0f, 6.5f } : new[] { 5.0f, 2.0f, 7.5f };
                 GuideLine guideLine = Add<GuideLine>("GuideLine" + line, group);
-                float[] ys = { 4.2f, 2.0f, -0.5f, -3.0f, 6.5f };
                 for (int p = 0; p < ys.Length; p++)
                 {
                     GuidePoint point = Add<GuidePoint>("Point" + p, guideLine.transform);
+                    point.moveSpeed = i < 5 ? 1.5f : 2f;
                     point.transform.localPosition = new Vector3(p == ys.Length - 1 ? x * 3f : x + (p % 2 == 0 ? 0.4f : -0.4f), ys[p], 0f);
                     guideLine.guidePoints.Add(point);
                 }

@@ -20,6 +20,12 @@ public abstract class GameTest : IDisposable
         Application.platform = RuntimePlatform.LinuxPlayer;
         Advertisement.TestSetReady(false);
         PopupUI.popupStack.Clear();
+        // a new process: the game's static records start over before they load the (empty) save data
+        UserRecord.hunterRecord = new UserRecord.HunterRecord("Hunter");
+        UserRecord.jeffRecord = new UserRecord.HunterRecord("Jeff");
+        UserRecord.wealthRecord = new UserRecord.WealthRecord();
+        UserRecord.huntingRecord = new UserRecord.HuntingRecord();
+        UserRecord.inventoryRecord = new UserRecord.InventoryRecord();
         scene = GameScene.Load();
         Frames(1);
     }
