@@ -81,8 +81,10 @@ public abstract class GameTest : IDisposable
         Program.Touch(TouchPhase.Ended, p.x, p.y);
     }
 
+    // wealth earned, seen by the buttons on the next frame
     protected static void Give(long meat, long gold, long godStone)
     {
         UserRecord.wealthRecord.IncreaseWealth(meat, gold, godStone, "0");
+        Frames(1);
     }
 }

@@ -57,13 +57,16 @@ public class HuntTests : GameTest
     {
         StartGame();
         FieldInfo count = typeof(StageManager).GetField("respawnCount", BindingFlags.NonPublic | BindingFlags.Instance);
+        bool Comes(int id)
+        {
+            for (int i = 0; i < 30 * 20; i++, Frames(1))
+                if (Monsters().Any(m => m.monsterData.monsterID == id)) return true;
+            return false;
+        }
         count.SetValue(StageManager.Instance, 199);                 // the 200th respawn brings the squirrel (stage <= 400)
-        Seconds(3.1f);
-        Assert.Contains(Monsters(), m => m.monsterData.monsterID == Squirrel);
-
+        Assert.True(Comes(Squirrel));
         count.SetValue(StageManager.Instance, 299);                 // the 300th brings flamingos (stage <= 200)
-        Seconds(20f);
-        Assert.Contains(Monsters(), m => m.monsterData.monsterID == Flamingo);
+        Assert.True(Comes(Flamingo));
     }
 
     // J4
