@@ -194,16 +194,18 @@ public static class Program
         }
     }
 
-    static void Widgets(StringBuilder sb, Transform t, Transform skip, string indent)
+    static void Widgets(StringBuilder sb, Transform t, Transform skip, string indent, bool top = true)
     {
-        if (!t.gameObject.activeInHierarchy || t == skip) return;
+        // a popup opened under a panel is shown on its own
+        if (!t.gameObject.activeInHierarchy || t == skip || (!top && t.GetComponent<PopupUI>() != null)) return;
         UILabel label = t.GetComponent<UILabel>();
         if (label != null && label.text.Length > 0)
             sb.AppendFormat("{0}{1}: {2}\n", indent, t.name, Regex.Replace(label.text, @"\[[0-9a-fA-F]{6}\]|\[-\]", "").Replace("\n", " "));
         UIButton button = t.GetComponent<UIButton>();
-        if (button != null) sb.AppendFormat("{0}<{1}{2}>\n", indent, t.name, button.isEnabled ? "" : " disabled");
         UISprite sprite = t.GetComponent<UISprite>();
+        if (button != null) sb.AppendFormat("{0}<{1}{2}{3}>\n", indent, t.name, button.isEnabled ? "" : " disabled",
+            sprite.spriteName == "btn_frame_brown" ? "" : " " + sprite.spriteName);
         if (sprite != null && button == null && sprite.fillAmount < 1f) sb.AppendFormat("{0}{1}: {2:0%}\n", indent, t.name, sprite.fillAmount);
-        for (int i = 0; i < t.childCount; i++) Widgets(sb, t.GetChild(i), skip, indent);
+        for (int i = 0; i < t.childCount; i++) Widgets(sb, t.GetChild(i), skip, indent, false);
     }
 }

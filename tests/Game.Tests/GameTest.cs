@@ -30,10 +30,13 @@ public abstract class GameTest : IDisposable
         Frames(1);
     }
 
+    // an exception inside the game's code (logged by the frame loop, as Unity does) fails the test
     public void Dispose()
     {
+        Exception[] errors = EngineLoop.Errors.ToArray();
         EngineLoop.Reset();
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+        Assert.Empty(errors);
     }
 
     protected static void Frames(int n) { Program.Run(n); }
