@@ -7,18 +7,8 @@ namespace UnityEngine.Advertisements
         static bool ready;
         static ShowResult result = ShowResult.Finished;
 
-        public static bool isInitialized { get; private set; }
-        public static bool testMode { get; private set; }
-        // Stand-in record of the game id given to Initialize.
-        public static string gameId { get; private set; }
-
-        // Only records the call; no SDK is contacted.
-        public static void Initialize(string appId, bool testMode)
-        {
-            gameId = appId;
-            Advertisement.testMode = testMode;
-            isInitialized = true;
-        }
+        // No SDK is contacted.
+        public static void Initialize(string appId, bool testMode) { }
 
         public static bool IsReady() { return ready; }
         public static bool IsReady(string zoneId) { return ready; }

@@ -19,12 +19,5 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get; set; }
 
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-
-        // A color never set reads as (0, 0, 0, 0).
-        public Color GetColor(string propertyName)
-        {
-            Color c;
-            return colors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f);
-        }
     }
 }

@@ -15,30 +15,18 @@ public class CloudManager
         }
     }
 
-    private bool m_isInited = false;
-
+    // the cloud service keeps its data on this machine: there is no sign-in to start
     public void init()
     {
-        m_isInited = true;
     }
 
     public void SaveData(string data, Action<bool, string> callback)
     {
-        if (!m_isInited)
-        {
-            callback(false, "Cloud is not ready.");
-            return;
-        }
         CloudStorage.Save(data, callback);
     }
 
     public void LoadData(Action<bool, string> callback)
     {
-        if (!m_isInited)
-        {
-            callback(false, "Cloud is not ready.");
-            return;
-        }
         CloudStorage.Load(callback);
     }
 }
