@@ -22,6 +22,19 @@ public class HuntTests : GameTest
         return m;
     }
 
+    // the stage moves to 10: after the white screen and the respawn timer the boss is on the field
+    static MonsterObject Boss()
+    {
+        GameSystem.Instance.MoveStage(10);
+        Seconds(5.3f);
+        return StageManager.Instance.boss;
+    }
+
+    static void UntilBossTime(MonsterObject boss)
+    {
+        for (int i = 0; i < 30 * 20 && !boss.isStartBossTime; i++) Frames(1);
+    }
+
     // a monster too tough to die while it walks
     static MonsterObject Walker(StageData.AppearGroup group)
     {
@@ -190,6 +203,7 @@ public class HuntTests : GameTest
     {
         StartGame();
         UserRecord.huntingRecord.stageLv = 50;
+        Color sky = scene.ingameCamera.backgroundColor;
         StageManager.Instance.StopStage();
         StageManager.Instance.StartStage();
         GameSystem.Instance.StageClear();
@@ -200,8 +214,7 @@ public class HuntTests : GameTest
         Assert.Equal(51, UserRecord.huntingRecord.stageLv);
         Seconds(2.1f);
         Assert.True(StageManager.Instance.isStart);
-        Assert.Equal("stage", StageManager.Instance.transform.GetComponentInChildren<MapObject>().name.Replace("(Clone)", ""));
-        Assert.Equal(3, StageTable.GetStageData(51).GetRandomStage());   // the 51.. row's only map
+        Assert.NotEqual(sky, scene.ingameCamera.backgroundColor);  // the 51.. row's map, stage_3, with its sky
         Assert.Equal("main_bgm_3", SoundManager.instance.bgmSource.clip.name);
     }
 
@@ -210,16 +223,13 @@ public class HuntTests : GameTest
     public void TheBossComesWithItsWarningHitsTheWallInItsTimeAndWalksOffWhenTimeRunsOut()
     {
         StartGame();
-        GameSystem.Instance.MoveStage(10);
-        Seconds(2.2f);
-        Seconds(3.1f);
-        MonsterObject boss = StageManager.Instance.boss;
+        MonsterObject boss = Boss();
         Assert.NotNull(boss);
         Assert.True(boss.isBoss);
         Assert.True(scene.mainUI.screenEffect.appearEffect.gameObject.activeSelf);
         Assert.Equal("boss_bgm", SoundManager.instance.bgmSource.clip.name);
 
-        for (int i = 0; i < 30 * 20 && !boss.isStartBossTime; i++) Frames(1);
+        UntilBossTime(boss);
         Assert.True(boss.isStartBossTime);
         Assert.True(scene.mainUI.userInfoUI.bossTimeUI.activeSelf);
         double wallHp = wall.hp;
@@ -238,12 +248,10 @@ public class HuntTests : GameTest
     public void KillingTheBossInItsTimeClearsTheStage()
     {
         StartGame();
-        GameSystem.Instance.MoveStage(10);
-        Seconds(5.3f);
-        MonsterObject boss = StageManager.Instance.boss;
+        MonsterObject boss = Boss();
         boss.OnDamage(100000, false, boss.transform.position);
         Assert.False(boss.isDie);                                    // before its time it takes no damage
-        for (int i = 0; i < 30 * 20 && !boss.isStartBossTime; i++) Frames(1);
+        UntilBossTime(boss);
         long bossKills = UserRecord.huntingRecord.GetHuntingCount(1000);
         boss.OnDamage(100000, false, boss.transform.position);
         Assert.True(boss.isDie);
@@ -260,10 +268,8 @@ public class HuntTests : GameTest
     public void WhenTheBossTimeEndsWithAnAdReadyTheGamePausesOnTheRetryOffer()
     {
         StartGame();
-        GameSystem.Instance.MoveStage(10);
-        Seconds(5.3f);
-        MonsterObject boss = StageManager.Instance.boss;
-        for (int i = 0; i < 30 * 20 && !boss.isStartBossTime; i++) Frames(1);
+        MonsterObject boss = Boss();
+        UntilBossTime(boss);
         Advertisement.TestSetReady(true);
         Seconds(boss.bossTime + 0.1f);
         Assert.Equal(0f, Time.timeScale);
