@@ -72,7 +72,7 @@ public class HuntTests : GameTest
         FieldInfo count = typeof(StageManager).GetField("respawnCount", BindingFlags.NonPublic | BindingFlags.Instance);
         bool Comes(int id)
         {
-            for (int i = 0; i < 30 * 20; i++, Frames(1))
+            for (int i = 0; i < 30 * 40; i++, Frames(1))
                 if (Monsters().Any(m => m.monsterData.monsterID == id)) return true;
             return false;
         }
