@@ -1,5 +1,5 @@
 // Stand-in for NGUI (UI library and renderer, plain stand-in): tweens advance in Update (so the frame loop drives
-// them) from factor 0 to 1 over `duration` after `delay`, apply the value each frame, and at the end of a play
+// them) from factor 0 to 1 over `duration`, apply the value each frame, and at the end of a play
 // stop (enabled = false) and run onFinished. TweenAlpha/TweenPosition/TweenScale change the alpha of the UIWidget
 // or UIPanel on the object, localPosition and localScale.
 using System.Collections.Generic;
@@ -7,42 +7,19 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style = Style.Once;
     public bool ignoreTimeScale = true;
-    public float delay = 0f;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-    bool mStarted;
-    float mStartTime;
     float mFactor;
     float mDirection = 1f;   // +1 forward, -1 reverse
-
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
     float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; } }
 
     void Update()
     {
-        float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-        float time = ignoreTimeScale ? RealTime.time : Time.time;
-        if (!mStarted) { mStarted = true; mStartTime = time + delay; }
-        if (time < mStartTime) return;
-
-        mFactor += amountPerDelta * delta;
-        if (style == Style.Loop)
-        {
-            if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
-        }
-        else if (style == Style.PingPong)
-        {
-            if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mDirection = -mDirection; }
-            else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mDirection = -mDirection; }
-        }
-
-        if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+        mFactor += amountPerDelta * (ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime);
+        if (duration == 0f || mFactor > 1f || mFactor < 0f)
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
@@ -52,8 +29,6 @@ public abstract class UITweener : MonoBehaviour
         else Sample(mFactor, false);
     }
 
-    void OnDisable() { mStarted = false; }
-
     protected void Sample(float factor, bool isFinished) { OnUpdate(Mathf.Clamp01(factor), isFinished); }
 
     public void PlayForward() { Play(true); }
@@ -62,13 +37,12 @@ public abstract class UITweener : MonoBehaviour
     public void Play(bool forward)
     {
         mDirection = forward ? 1f : -1f;
-        if (!enabled) { enabled = true; mStarted = false; }
+        enabled = true;
         Sample(mFactor, false);
     }
 
     public void ResetToBeginning()
     {
-        mStarted = false;
         mFactor = mDirection < 0f ? 1f : 0f;
         Sample(mFactor, false);
     }
@@ -80,11 +54,9 @@ public abstract class UITweener : MonoBehaviour
     {
         T comp = go.GetComponent<T>();
         if (comp == null) comp = go.AddComponent<T>();
-        comp.mStarted = false;
         comp.duration = duration;
         comp.mFactor = 0f;
         comp.mDirection = 1f;
-        comp.style = Style.Once;
         comp.enabled = true;
         return comp;
     }

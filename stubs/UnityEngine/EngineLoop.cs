@@ -108,7 +108,7 @@ namespace UnityEngine
             foreach (var child in t.m_children) CollectComponents(child, list, false);
         }
 
-        static void StopCoroutines(MonoBehaviour mb)
+        internal static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (var co in s_coroutines)
                 if (ReferenceEquals(co.m_owner, mb)) co.Stop();
@@ -316,7 +316,6 @@ namespace UnityEngine
             s_objects.Clear();
             s_components.Clear();
             s_coroutines.Clear();
-            s_pendingAwake.Clear();
             s_pendingDestroy.Clear();
             Resources.ResetCache();
             Time.Reset();

@@ -56,11 +56,7 @@ namespace UnityEngine
             if (!ReferenceEquals(routine, null) && ReferenceEquals(routine.m_owner, this)) routine.Stop();
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var co in EngineLoop.s_coroutines.ToArray())
-                if (ReferenceEquals(co.m_owner, this)) co.Stop();
-        }
+        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }

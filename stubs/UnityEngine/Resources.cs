@@ -15,8 +15,6 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> s_templates = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-        static readonly string[] s_textExtensions = { ".txt", ".json", ".bytes", ".csv", ".tsv", ".xml", ".html", ".htm", ".yaml" };
-
         public static string root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         // Host hook: `build` makes the prefab's object tree with new GameObject / AddComponent / field assignments.
@@ -26,8 +24,6 @@ namespace UnityEngine
             s_factories[path] = build;
             s_templates.Remove(path);
         }
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -57,8 +53,7 @@ namespace UnityEngine
         static Object MakeAsset(string file, Type type)
         {
             string name = Path.GetFileNameWithoutExtension(file);
-            if (type == typeof(Object)) type = Array.IndexOf(s_textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0 ? typeof(TextAsset) : null;
-            if (type == null || type == typeof(GameObject))
+            if (type == typeof(GameObject))
             {
                 Debug.LogWarning("Resources.Load: no prefab registered for '" + file + "'");
                 return null;
