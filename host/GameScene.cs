@@ -177,6 +177,8 @@ public class GameScene
         UserInfoUI info = Add<UserInfoUI>("UserInfoUI", parent);
         info.meatLabel = Label("Meat", info.transform);
         info.goldLabel = Label("Gold", info.transform);
+        Label("MeatCaption", info.transform, "meat").gameObject.AddComponent<LangPackUI>();   // localised by its text as key
+        Label("GoldCaption", info.transform, "gold").gameObject.AddComponent<LangPackUI>();
         info.godStoneLabel = Label("GodStone", info.transform);
         info.stageLabel = Label("Stage", info.transform);
         info.huntingPointLabel = Label("HuntingPoint", info.transform);

@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         Application.platform = RuntimePlatform.LinuxPlayer;
         Advertisement.TestSetReady(false);
         PopupUI.popupStack.Clear();
+        PlayerPrefsManager.RemoveData();    // the settings are read again from the empty save data
         // a new process: the game's static records start over before they load the (empty) save data
         UserRecord.hunterRecord = new UserRecord.HunterRecord("Hunter");
         UserRecord.jeffRecord = new UserRecord.HunterRecord("Jeff");

@@ -94,7 +94,7 @@ public class PlayerPrefsManager
     public static void SetLangType(int langType)
     {
         PlayerPrefs.SetInt("LangType", langType);
-        langType = 0;
+        PlayerPrefsManager.langType = langType;
     }
 
     public static bool IsOnMusic()
