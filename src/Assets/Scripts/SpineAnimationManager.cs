@@ -226,6 +226,7 @@ public class SpineAnimationManager : MonoBehaviour
             Play(1f);
         }
 
+        m_animationState.AddAnimation(track, animationName, loop, delay);
         return true;
     }
 
