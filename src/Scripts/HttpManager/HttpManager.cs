@@ -251,7 +251,7 @@ public class HttpManager : MonoBehaviour
             else
             {
                 Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwForm.data + " Header : " + GetHeader());
-                download = new WWW(url, wwwForm.data, GetHeader());
+                download = queue.Method == Method.Get ? new WWW(url + "?" + System.Text.Encoding.UTF8.GetString(wwwForm.data)) : new WWW(url, wwwForm.data, GetHeader());
             }
         }
         else
