@@ -31,13 +31,13 @@ namespace UnityEngine
         {
             Type type = systemTypeInstance ?? typeof(Object);
             path = Normalize(path);
-            if (s_factories.ContainsKey(path))
+            // a prefab answers for a GameObject or component; another type at the same path (a clip) is a file
+            if (s_factories.ContainsKey(path) && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
             {
                 GameObject template = Template(path);
                 if (template == null) return null;
                 if (type.IsAssignableFrom(typeof(GameObject))) return template;
-                if (typeof(Component).IsAssignableFrom(type)) return template.GetComponent(type);
-                return null;
+                return template.GetComponent(type);
             }
             string file = FindFile(path);
             if (file == null) return null;
