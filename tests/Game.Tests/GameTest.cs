@@ -40,6 +40,17 @@ public abstract class GameTest : IDisposable
         Assert.Empty(errors);
     }
 
+    // what the stand-ins print while `act` runs
+    protected static string Printed(Action act)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try { act(); }
+        finally { Console.SetOut(console); }
+        return printed.ToString();
+    }
+
     protected static void Frames(int n) { Program.Run(n); }
 
     protected static void Seconds(float s) { Program.Run(Mathf.CeilToInt(s * 30f)); }

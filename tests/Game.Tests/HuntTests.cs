@@ -54,13 +54,15 @@ public class HuntTests : GameTest
         List<MonsterObject> walkers = Enumerable.Range(0, 10).Select(i => Walker((StageData.AppearGroup)(i % 5))).ToList();
         Vector3 start = walkers[0].transform.position;
         HashSet<FSM_STATE> seen = new HashSet<FSM_STATE>();
-        for (int i = 0; i < 30 * 90 && walkers.Any(w => w.isActive); i++)
+        HashSet<MonsterObject> gone = new HashSet<MonsterObject>();    // a pooled walker may come back as a new monster
+        for (int i = 0; i < 30 * 90 && gone.Count < walkers.Count; i++)
         {
             Frames(1);
-            foreach (MonsterObject w in walkers.Where(w => w.isActive)) seen.Add(w.currentState);
+            foreach (MonsterObject w in walkers.Where(w => !gone.Contains(w)))
+                if (w.isActive) seen.Add(w.currentState); else gone.Add(w);
             if (i == 30) Assert.True(walkers[0].transform.position.y < start.y);
         }
-        Assert.All(walkers, w => Assert.False(w.isActive));
+        Assert.Equal(walkers.Count, gone.Count);
         Assert.Contains(FSM_STATE.FSM_STATE_ID_IDLE, seen);
         Assert.Contains(FSM_STATE.FSM_STATE_ID_MOVE, seen);
     }

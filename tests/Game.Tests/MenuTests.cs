@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,16 +11,6 @@ public class MenuTests : GameTest
         StageManager.Instance.StopStage();
         Click("MenuButton");
         Seconds(0.4f);
-    }
-
-    static string Printed(Action act)
-    {
-        TextWriter console = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try { act(); }
-        finally { Console.SetOut(console); }
-        return printed.ToString();
     }
 
     // J19

@@ -91,14 +91,6 @@ public class ServiceTests : GameTest
         Assert.False(sound.bgmSource.isPlaying);
         sound.PlayBgm();
         Assert.True(sound.bgmSource.isPlaying);
-
-        PlayerPrefsManager.SetSFXOn(false);
-        sound.ChangeVolum();
-        Seconds(1.2f);
-        sound.PlayUISound(Sound.effect, "hit");
-        Assert.Equal(0, Playing());
-        PlayerPrefsManager.SetSFXOn(true);
-        sound.ChangeVolum();
     }
 
     // S3

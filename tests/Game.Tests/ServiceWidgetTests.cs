@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,16 +7,6 @@ using Xunit;
 // each built as a prefab in a scene would carry it.
 public class ServiceWidgetTests : GameTest
 {
-    static string Printed(Action act)
-    {
-        TextWriter console = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try { act(); }
-        finally { Console.SetOut(console); }
-        return printed.ToString();
-    }
-
     static T Add<T>(string name, Transform parent) where T : Component
     {
         GameObject go = new GameObject(name);
