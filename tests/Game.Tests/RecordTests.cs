@@ -67,6 +67,28 @@ public class RecordTests : GameTest
         AssertPlayed();
     }
 
+    // quitting saves; a start with dataReset set (in the inspector) clears the save data
+    [Fact]
+    public void QuittingSavesAndDataResetClearsItAtTheNextStart()
+    {
+        void Restart(bool dataReset)
+        {
+            EngineLoop.Reset();
+            NewProcess();
+            GameScene.Load().gameSystem.dataReset = dataReset;
+            Frames(1);
+        }
+        Play();
+        EngineLoop.ApplicationQuit();
+        Restart(false);
+        AssertPlayed();
+        Restart(true);
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 101 }, Levels(UserRecord.hunterRecord));
+        Assert.Equal(0, UserRecord.wealthRecord.totalMeet);
+        Assert.Equal(1, UserRecord.huntingRecord.stageLv);
+        Assert.False(UserRecord.inventoryRecord.isOwnedItem_Jeff(2));
+    }
+
     [Fact]
     public void TheExportRestoresEveryRecordSavesItAndAFailureIsShown()
     {
