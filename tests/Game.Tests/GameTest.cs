@@ -21,13 +21,27 @@ public abstract class GameTest : IDisposable
         Advertisement.TestSetReady(false);
         PopupUI.popupStack.Clear();
         PlayerPrefsManager.RemoveData();    // the settings are read again from the empty save data
-        // a new process: the game's static records start over before they load the (empty) save data
+        NewProcess();
+        scene = GameScene.Load();
+        Frames(1);
+    }
+
+    // a new process: the game's static records start over before they load the save data
+    protected static void NewProcess()
+    {
         UserRecord.hunterRecord = new UserRecord.HunterRecord("Hunter");
         UserRecord.jeffRecord = new UserRecord.HunterRecord("Jeff");
         UserRecord.wealthRecord = new UserRecord.WealthRecord();
         UserRecord.huntingRecord = new UserRecord.HuntingRecord();
         UserRecord.inventoryRecord = new UserRecord.InventoryRecord();
-        scene = GameScene.Load();
+    }
+
+    // the game started again on the same save data; dataReset as set in the scene's inspector
+    protected static void Restart(bool dataReset = false)
+    {
+        EngineLoop.Reset();
+        NewProcess();
+        GameScene.Load().gameSystem.dataReset = dataReset;
         Frames(1);
     }
 

@@ -110,11 +110,7 @@ public class MenuTests : GameTest
         UserRecord.hunterRecord.attackLv = 4;
         EngineLoop.ApplicationPause(true);
 
-        EngineLoop.Reset();
-        UserRecord.wealthRecord = new UserRecord.WealthRecord();
-        UserRecord.hunterRecord = new UserRecord.HunterRecord("Hunter");
-        GameScene.Load();
-        Frames(1);
+        Restart();
         Assert.Equal(77, UserRecord.wealthRecord.meet);
         Assert.Equal(1, UserRecord.wealthRecord.godStone);
         Assert.Equal(4, UserRecord.hunterRecord.attackLv);

@@ -42,15 +42,6 @@ public class RecordTests : GameTest
         return new[] { r.attackLv, r.healthLv, r.recoveryLv, r.specialLv, r.equipWeapon, r.equipArmor };
     }
 
-    static void NewProcess()
-    {
-        UserRecord.hunterRecord = new UserRecord.HunterRecord("Hunter");
-        UserRecord.jeffRecord = new UserRecord.HunterRecord("Jeff");
-        UserRecord.wealthRecord = new UserRecord.WealthRecord();
-        UserRecord.huntingRecord = new UserRecord.HuntingRecord();
-        UserRecord.inventoryRecord = new UserRecord.InventoryRecord();
-    }
-
     [Fact]
     public void EveryRecordStartsAtItsDefaultsAndComesBackFromTheSaveData()
     {
@@ -71,16 +62,9 @@ public class RecordTests : GameTest
     [Fact]
     public void QuittingSavesAndDataResetClearsItAtTheNextStart()
     {
-        void Restart(bool dataReset)
-        {
-            EngineLoop.Reset();
-            NewProcess();
-            GameScene.Load().gameSystem.dataReset = dataReset;
-            Frames(1);
-        }
         Play();
         EngineLoop.ApplicationQuit();
-        Restart(false);
+        Restart();
         AssertPlayed();
         Restart(true);
         Assert.Equal(new[] { 1, 1, 1, 1, 1, 101 }, Levels(UserRecord.hunterRecord));
