@@ -323,7 +323,7 @@ public class GameScene
 
     static GameObject BuildPopup(PopupUI.PopupType type)
     {
-        PopupUI popup = Add<PopupUI>(type.ToString(), null);
+        PopupUI popup = type == PopupUI.PopupType.TimeMachinePopup ? Add<TimeMachinePopup>(type.ToString(), null) : Add<PopupUI>(type.ToString(), null);
         popup.popupPanel = popup.gameObject.AddComponent<UIPanel>();
         popup.backGround = Add<UITexture>("Dim", popup.transform);
         popup.boxArea = Go("Box", popup.transform).transform;
@@ -337,6 +337,13 @@ public class GameScene
         popup.imgLabel = Label("IconLabel", popup.imgAlign.transform);
         if (type == PopupUI.PopupType.SuccessPopup)
             popup.spineAnimation = Add<SkeletonAnimation>("Spine", popup.boxArea);
+        TimeMachinePopup timeMachine = popup as TimeMachinePopup;
+        if (timeMachine != null)
+        {
+            timeMachine.stageLabel = Label("Stage", popup.boxArea);
+            Button("StageDownButton", popup.boxArea, timeMachine.OnClickPrev);
+            Button("StageUpButton", popup.boxArea, timeMachine.OnClickNext);
+        }
         Button("OKButton", popup.boxArea, popup.OnClickOK);
         if (type != PopupUI.PopupType.InfoPopup && type != PopupUI.PopupType.TutorialPopup)
             Button("CancelButton", popup.boxArea, popup.OnClickCancel);

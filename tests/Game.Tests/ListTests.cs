@@ -113,19 +113,61 @@ public class ListTests : GameTest
     }
 
     // J14
-    [Fact]
-    public void TheTimeMachineRowOpensItsPopupWhichClosesOnOkOrCancel()
+    static bool Playing(string clip)
     {
+        return Object.FindObjectsOfType(typeof(SoundObject)).Cast<SoundObject>().Any(s => s.audioSource.isPlaying && s.audioSource.clip.name == clip);
+    }
+
+    void OpenTimeMachine()
+    {
+        ClickRow("Time Machine");
+        Seconds(0.4f);
+    }
+
+    static string TimeMachineStage() { return ((TimeMachinePopup)PopupUI.popupStack.Single()).stageLabel.text; }
+
+    [Fact]
+    public void TheTimeMachineMovesToTheChosenStageAndCancelKeepsTheStage()
+    {
+        UserRecord.huntingRecord.stageLv = 12;
+        UserRecord.huntingRecord.huntingPoint = 3;
         Click("SkillTab");
-        foreach (string button in new[] { "OKButton", "CancelButton" })
-        {
-            ClickRow("Time Machine");
-            Assert.Contains(PopupUI.popupStack, p => p.name.StartsWith("TimeMachinePopup"));
-            Seconds(0.4f);
-            Click(button);
-            Seconds(0.4f);
-            Assert.Empty(PopupUI.popupStack);
-        }
+        OpenTimeMachine();
+        Click("StageDownButton");
+        Click("CancelButton");
+        Seconds(0.4f);
+        Assert.Empty(PopupUI.popupStack);
+        Assert.Equal(12, UserRecord.huntingRecord.stageLv);
+        Assert.Equal(3, UserRecord.huntingRecord.huntingPoint);
+
+        OpenTimeMachine();
+        Assert.Equal("12", TimeMachineStage());
+        Click("StageDownButton");
+        Click("StageDownButton");
+        Click("OKButton");
+        Assert.True(Playing("timemachine"));
+        Assert.Equal(10, UserRecord.huntingRecord.stageLv);
+        Assert.Equal(0, UserRecord.huntingRecord.huntingPoint);
+        Assert.Equal("STAGE 10", scene.mainUI.screenEffect.stageLabel.text);
+        Seconds(5.3f);
+        Assert.Empty(PopupUI.popupStack);
+        Assert.True(StageManager.Instance.boss.isActive);            // stage 10's monster: its boss
+        Restart();
+        Assert.Equal(10, UserRecord.huntingRecord.stageLv);
+    }
+
+    [Fact]
+    public void TheTimeMachineStepsOnlyBetweenStageOneAndTheHighestStageReached()
+    {
+        UserRecord.huntingRecord.stageLv = 3;
+        UserRecord.huntingRecord.stageLv = 2;
+        Click("SkillTab");
+        OpenTimeMachine();
+        for (int i = 0; i < 3; i++) Click("StageUpButton");
+        Assert.Equal("3", TimeMachineStage());
+        Assert.True(Playing("btn_fail"));
+        for (int i = 0; i < 4; i++) Click("StageDownButton");
+        Assert.Equal("1", TimeMachineStage());
     }
 
     // J15
