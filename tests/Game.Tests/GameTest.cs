@@ -96,6 +96,12 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectsOfType(typeof(MonsterObject)).Cast<MonsterObject>().Where(m => m.isActive).ToArray();
     }
 
+    // the effect sounds now playing the given clip
+    protected static SoundObject[] Playing(string clip)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(SoundObject)).Cast<SoundObject>().Where(s => s.audioSource.isPlaying && s.audioSource.clip.name == clip).ToArray();
+    }
+
     // spawns one monster of the given id through the stage's own respawn path
     protected static MonsterObject Spawn(int monsterID, StageData.AppearGroup group = StageData.AppearGroup.Group_A)
     {

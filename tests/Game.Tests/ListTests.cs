@@ -113,11 +113,6 @@ public class ListTests : GameTest
     }
 
     // J14
-    static bool Playing(string clip)
-    {
-        return Object.FindObjectsOfType(typeof(SoundObject)).Cast<SoundObject>().Any(s => s.audioSource.isPlaying && s.audioSource.clip.name == clip);
-    }
-
     void OpenTimeMachine()
     {
         ClickRow("Time Machine");
@@ -145,7 +140,7 @@ public class ListTests : GameTest
         Click("StageDownButton");
         Click("StageDownButton");
         Click("OKButton");
-        Assert.True(Playing("timemachine"));
+        Assert.NotEmpty(Playing("timemachine"));
         Assert.Equal(10, UserRecord.huntingRecord.stageLv);
         Assert.Equal(0, UserRecord.huntingRecord.huntingPoint);
         Assert.Equal("STAGE 10", scene.mainUI.screenEffect.stageLabel.text);
@@ -165,7 +160,7 @@ public class ListTests : GameTest
         OpenTimeMachine();
         for (int i = 0; i < 3; i++) Click("StageUpButton");
         Assert.Equal("3", TimeMachineStage());
-        Assert.True(Playing("btn_fail"));
+        Assert.NotEmpty(Playing("btn_fail"));
         for (int i = 0; i < 4; i++) Click("StageDownButton");
         Assert.Equal("1", TimeMachineStage());
     }

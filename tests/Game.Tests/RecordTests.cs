@@ -116,14 +116,12 @@ public class RecordTests : GameTest
     public void WithSoundOffNoEffectPlaysAndWithMusicOffNoBgmStarts()
     {
         StartGame();
-        SoundObject[] Playing() { return Object.FindObjectsOfType(typeof(SoundObject)).Cast<SoundObject>().Where(s => s.audioSource.isPlaying && s.audioSource.clip.name == "captured").ToArray(); }
-
         PlayerPrefsManager.ToggleSound();
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, "captured");
-        Assert.Empty(Playing());
+        Assert.Empty(Playing("captured"));
         PlayerPrefsManager.ToggleSound();
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, "captured");
-        Assert.Single(Playing());
+        Assert.Single(Playing("captured"));
 
         PlayerPrefsManager.ToggleMusic();
         SoundManager.instance.PlayBgm(SoundManager.SoundType.bgm, "boss_bgm");
