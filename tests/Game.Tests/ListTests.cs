@@ -154,7 +154,7 @@ public class ListTests : GameTest
     [Fact]
     public void TheTimeMachineStepsOnlyBetweenStageOneAndTheHighestStageReached()
     {
-        UserRecord.huntingRecord.stageLv = 3;
+        UserRecord.huntingRecord.stageLv = 3;                        // the setter raises maxStageLv to 3
         UserRecord.huntingRecord.stageLv = 2;
         Click("SkillTab");
         OpenTimeMachine();
