@@ -42,9 +42,9 @@ public static class Program
             if (words.Length == 0) continue;
             try
             {
-                if (!Execute(scene, words)) break;
+                if (!Execute(scene, words)) return;
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
                 Console.WriteLine("bad arguments: " + line);
             }
@@ -53,6 +53,7 @@ public static class Program
                 Console.WriteLine("missing arguments: " + line);
             }
         }
+        EngineLoop.ApplicationQuit();   // the input ended without quit: the game still quits (and saves)
     }
 
     static bool Execute(GameScene scene, string[] w)
@@ -204,7 +205,7 @@ public static class Program
         UIButton button = t.GetComponent<UIButton>();
         UISprite sprite = t.GetComponent<UISprite>();
         if (button != null) sb.AppendFormat("{0}<{1}{2}{3}>\n", indent, t.name, button.isEnabled ? "" : " disabled",
-            sprite.spriteName == "btn_frame_brown" ? "" : " " + sprite.spriteName);
+            sprite == null || sprite.spriteName == "btn_frame_brown" ? "" : " " + sprite.spriteName);
         if (sprite != null && button == null && sprite.fillAmount < 1f) sb.AppendFormat("{0}{1}: {2:0%}\n", indent, t.name, sprite.fillAmount);
         for (int i = 0; i < t.childCount; i++) Widgets(sb, t.GetChild(i), skip, indent, false);
     }

@@ -160,12 +160,13 @@ public class JSON : HttpManager
                                 }
                             }
 
-                            callback(status, result);
+                            callback(status, data);
                         }
                         else
                         {
                             if (m_status == 401 && retryFunction != null)
                             {
+                                retryFunction();
                             }
                             else
                             {

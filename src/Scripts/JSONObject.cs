@@ -28,7 +28,7 @@ public class JSONObject
         if (value == null) { return null; }
 
         // Split lines.
-        string[] lines = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = value.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         if (lines.Length < 2)
         {
             throw new Exception("Must have header line.");
@@ -59,21 +59,21 @@ public class JSONObject
             for (int j = 0; j < fields.Length; ++j)
             {
                 // Json key.
-                stringBuilder.Append(String.Format("\"{0}\":", fieldNames[j]));
+                stringBuilder.Append(Json.Serialize(fieldNames[j]) + ":");
 
                 // Json value.
                 int m_int = 0;
                 float m_float = 0f;
                 bool m_bool = false;
-                if (int.TryParse(fields[j], out m_int) ||
-                    float.TryParse(fields[j], out m_float) ||
+                if (int.TryParse(fields[j], System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out m_int) ||
+                    (float.TryParse(fields[j], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_float) && !float.IsNaN(m_float) && !float.IsInfinity(m_float)) ||
                     bool.TryParse(fields[j], out m_bool))
                 {
-                    stringBuilder.Append(fields[j]);
+                    stringBuilder.Append(fields[j].ToLowerInvariant());
                 }
                 else
                 {
-                    stringBuilder.Append(String.Format("\"{0}\"", fields[j]));
+                    stringBuilder.Append(Json.Serialize(fields[j]));
                 }
 
                 // Add comma if this isn't the last field.
@@ -104,7 +104,7 @@ public class JSONObject
         if (value == null) { return null; }
 
         // Split lines.
-        string[] lines = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = value.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         if (lines.Length < 2)
         {
             throw new Exception("Must have header line.");
@@ -135,21 +135,21 @@ public class JSONObject
             for (int j = 0; j < fields.Length; ++j)
             {
                 // Json key.
-                stringBuilder.Append(String.Format("\"{0}\":", fieldNames[j]));
+                stringBuilder.Append(Json.Serialize(fieldNames[j]) + ":");
 
                 // Json value.
                 int m_int = 0;
                 float m_float = 0f;
                 bool m_bool = false;
-                if (int.TryParse(fields[j], out m_int) ||
-                    float.TryParse(fields[j], out m_float) ||
+                if (int.TryParse(fields[j], System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out m_int) ||
+                    (float.TryParse(fields[j], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_float) && !float.IsNaN(m_float) && !float.IsInfinity(m_float)) ||
                     bool.TryParse(fields[j], out m_bool))
                 {
-                    stringBuilder.Append(fields[j]);
+                    stringBuilder.Append(fields[j].ToLowerInvariant());
                 }
                 else
                 {
-                    stringBuilder.Append(String.Format("\"{0}\"", fields[j]));
+                    stringBuilder.Append(Json.Serialize(fields[j]));
                 }
 
                 // Add comma if this isn't the last field.
@@ -181,7 +181,12 @@ public class JSONObject
         System.Text.RegularExpressions.Regex regularExpression = new System.Text.RegularExpressions.Regex(string.Format("(?<=^|{0})(\"(?:[^\"]|\"\")*\"|[^{0}]*)", separator));
         foreach (System.Text.RegularExpressions.Match m in regularExpression.Matches(value))
         {
-            stringList.Add(m.Value.Replace("\r", string.Empty));
+            string field = m.Value.Replace("\r", string.Empty);
+            if (field.Length > 1 && field[0] == '"' && field[field.Length - 1] == '"')
+            {
+                field = field.Substring(1, field.Length - 2).Replace("\"\"", "\"");
+            }
+            stringList.Add(field);
         }
 
         return stringList.ToArray();
@@ -322,6 +327,10 @@ public class JSONObject
                     return (T)(object)System.Convert.ToDouble(obj);
                 }
             }
+            else if (typeof(T) == typeof(string))
+            {
+                return (T)(object)(string.Format("{0}", obj));
+            }
         }
         else if (obj is T)
         {
@@ -420,7 +429,7 @@ public class JSONObject
     public long GetLong(string name)
     {
         object val = Get(name);
-        if (!(val is int) && !(val is long))
+        if (!(val is int) && !(val is long) && !(val is float) && !(val is double))
         {
             return 0L;
         }

@@ -25,6 +25,7 @@ public class DataTests : GameTest
         var boss = StageTable.GetStageData(10).GetRespawnInfos(10);
         Assert.Single(boss);
         Assert.True(boss[0].monsterData.isBoss);
+        Assert.Equal(new[] { 2, 10 }, new[] { 11, 50 }.Select(s => StageTable.GetStageData(s).GetMonsterLevel(s)));   // row 11-50, lv 2-10
 
         string[] texts = new string[2];
         for (int i = 0; i < 2; i++)
@@ -35,5 +36,19 @@ public class DataTests : GameTest
         Assert.Contains(texts[(int)LangPack.LangType.KOR], c => c >= '가' && c <= '힣');
         Assert.Matches("^[ -~]+$", texts[(int)LangPack.LangType.ENG]);
         Assert.Equal("no_such_key", LangPack.Get("no_such_key"));
+    }
+
+    // rows the loaders read as written: a blank appear entry is skipped, one level group spans the buy count
+    [Fact]
+    public void ABlankAppearEntryOrASingleLevelGroupStillLoads()
+    {
+        GameSystem.Instance.TableLoad();
+        StageData stage = new StageData(new JSONObject("{\"id\":9,\"start_stage\":1,\"end_stage\":10,\"appear_group_1\":\"/3\"}"));
+        stage.respawnData = StageTable.GetStageData(1).respawnData;
+        Assert.All(stage.GetRespawnInfos(1), r => Assert.Equal(3, r.monsterData.monsterID));
+
+        ProductData product = new ProductData(new JSONObject("{\"id\":\"upgrade_weapon\",\"product_type\":\"skill_upgrade\",\"buy_count\":10,\"lv_group\":\"1,10\",\"lockoff_stage\":\"5\"}"));
+        Assert.Equal(5, product.lockoffStage(10));
+        Assert.False(product.isLockOff(2, 4));
     }
 }

@@ -80,6 +80,9 @@ public class ListTests : GameTest
         ClickRow("Wall Skill");
         Assert.Equal(1100, scene.wallUI.wall.GetFullHP());
         Assert.Equal("1000 / 1100", scene.wallUI.wall.hpLabel.text);
+        UserRecord.inventoryRecord.wallSkillLv = 85;                 // levels 81-90 raise the tenth wall
+        scene.wallUI.wall.UpdateInfo();
+        Assert.Equal("wall_10", scene.wallUI.wall.wallTexture.mainTexture.name);
     }
 
     // J13

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -31,6 +32,9 @@ public class ServiceDataTests : GameTest
         Check(long.MaxValue, -9876543210L, long.MinValue, 0L);
         Check(1.5f, -0.001f, float.MaxValue, float.Epsilon);
         Check(0.1, -12345.678, double.MinValue, double.Epsilon);
+        Check<ushort>(ushort.MaxValue, 40000, 0);
+        Check('\uFFFF', '가', 'a');
+        Check(uint.MaxValue, 3000000000u, 0u);
     }
 
     [Fact]
@@ -49,6 +53,17 @@ public class ServiceDataTests : GameTest
             Assert.Equal(12345678901L, rows[1].GetLong("gold"));
             Assert.Equal("100", rows[0].GetString("gold"));   // a number read as text
         }
+
+        // quoted, with quotes inside, a capitalised boolean, NaN, a decimal comma under a culture that writes one
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            JSONObject row = new JSONObject("{\"t\" : " + JSONObject.TsvToJson("name\tsay\tboss\tspeed\trate\n\"Big, Ogre\"\t\"he said \"\"hi\"\"\"\tTrue\tNaN\t1,5\n") + "}").GetJSONList("t")[0];
+            Assert.Equal(new[] { "Big, Ogre", "he said \"hi\"", "NaN", "1,5" }, new[] { row.GetString("name"), row.GetString("say"), row.GetString("speed"), row.GetString("rate") });
+            Assert.True(row.GetBoolean("boss"));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -137,6 +152,16 @@ public class ServiceDataTests : GameTest
         Assert.Equal(HttpManager.HttpStatus.Ok, status);
         Assert.Null(data.Data);
 
+        // an unauthorized result is posted again; a success with entities reaches the caller whole
+        int posts = 0;
+        using Server retry = new Server((request, body) => ++posts == 1 ? (200, "{\"result\":{\"status\":401,\"success\":false}}")
+            : (200, "{\"result\":{\"status\":200,\"success\":true},\"entities\":[{\"id\":7}]}"));
+        calls.Clear();
+        JSON.post(retry.url, new Dictionary<string, object> { { "user", "a" } }, (s, d) => calls.Add((s, d)), Aes.Type.Default);
+        FramesUntil(() => calls.Count > 0);
+        Assert.Equal(2, posts);
+        Assert.Equal(7, Assert.Single(calls).Item2.GetJSONList("entities")[0].GetInt("id"));
+
         // below JSON, the status code itself reaches the caller
         answer = (404, "gone");
         HttpManager.HttpStatus raw = HttpManager.HttpStatus.Ok;
@@ -145,6 +170,11 @@ public class ServiceDataTests : GameTest
         FramesUntil(() => raw != HttpManager.HttpStatus.Ok);
         Assert.Equal(HttpManager.HttpStatus.NotFound, raw);
         Assert.Null(rawData);
+        answer = (502, "bad gateway");                              // a status it has no name for is no success
+        raw = HttpManager.HttpStatus.Ok;
+        HttpManager.Post(server.url, new byte[] { 1 }, (s, d) => raw = s);
+        FramesUntil(() => raw != HttpManager.HttpStatus.Ok);
+        Assert.Equal(HttpManager.HttpStatus.Unknown, raw);
     }
 
     [Fact]

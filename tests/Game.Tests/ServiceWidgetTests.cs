@@ -137,6 +137,9 @@ public class ServiceWidgetTests : GameTest
         Assert.True(spine.CrossFade("walk", 0.3f, true));
         Assert.Equal("walk", spine.currentTrack.animation.name);
         Assert.Equal(0.3f, spine.currentTrack.mix);
+        Assert.True(spine.Play("attack", false, 2f));               // a new animation at its own speed
+        Assert.Equal(2f, skeleton.timeScale);
+        Assert.True(spine.CrossFade("walk", 0.3f, true));
 
         spine.Pause();
         float time = spine.currentTrack.time;
@@ -265,5 +268,10 @@ public class ServiceWidgetTests : GameTest
         row.SetAllign();
         Assert.Equal(new[] { -55f, 5f, 55f }, new[] { sprite.transform.localPosition.x, label.transform.localPosition.x, texture.transform.localPosition.x });
         Assert.Same(row, label.alignTools);
+
+        AlignItem box = Add<AlignItem>("Box", null);                // a collider item is measured by its 2D box
+        box.Type = AlignItem.ItemType.Collider;
+        box.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(3f, 4f);
+        Assert.Equal(new[] { 3f, 4f }, new[] { box.Width, box.Height });
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 // J1/J2: boot to the title, then start playing.
@@ -25,5 +28,21 @@ public class StartTests : GameTest
             Assert.Equal(FSM_STATE.FSM_STATE_ID_IDLE, hunter.currentState);
             Assert.Equal(hunter.hunterRecord.GetTotalHealth(), hunter.hp);
         }
+    }
+
+    // the host's start with piped commands: input that ends without quit still quits and saves
+    [Fact]
+    public void PipedCommandsPlayAndTheEndOfTheInputSaves()
+    {
+        EngineLoop.Reset();
+        NewProcess();
+        TextReader stdin = Console.In;
+        Console.SetIn(new StringReader("click StartButton\nclick OKButton\nwait 30\n"));
+        try { Printed(() => Program.Main(new string[0])); }
+        finally { Console.SetIn(stdin); }
+        long meat = UserRecord.wealthRecord.totalMeet;
+        Assert.True(meat > 0);
+        Restart();
+        Assert.Equal(meat, UserRecord.wealthRecord.totalMeet);
     }
 }

@@ -294,7 +294,10 @@ public class SoundManager : MonoBehaviour
             ActiveSoundInfo activeSoundInfo = m_activeSoundInfo[audioClip];
             if (activeSoundInfo.activeSoundObjList.Count > 0 && activeSoundInfo.index < activeSoundInfo.activeSoundObjList.Count)
             {
-                activeSoundInfo.activeSoundObjList[activeSoundInfo.index].StopSound();
+                foreach (SoundObject soundObj in activeSoundInfo.activeSoundObjList.ToArray())
+                {
+                    soundObj.StopSound();
+                }
             }
         }
     }

@@ -124,7 +124,7 @@ public class StageManager : SA_Singleton<StageManager>
                 if (mMapObject != null)
                     DestroyImmediate(mMapObject);
                 if (mCurrentStageData == null)
-                    currentStageData.GetRandomStage();                
+                    mapType = currentStageData.GetRandomStage();                
                 
                 GameObject prefab = ResourcesManager.LoadAsset<GameObject>(string.Format("Map/stage_{0}", mapType));
 
@@ -218,7 +218,7 @@ public class StageManager : SA_Singleton<StageManager>
                         }
                         else
                         {
-                            if (mo.monsterData.monsterID == 0)
+                            if (mo.monsterData.monsterID <= 0)
                             {
                                 respawnCount++;
                             }

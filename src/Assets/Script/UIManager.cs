@@ -54,7 +54,7 @@ public class UIManager : SA_Singleton<UIManager>
 
     public void UpdateStageUI(UserInfoUI.UserInfoType userInfoType = UserInfoUI.UserInfoType.All)
     {
-        mainUI.userInfoUI.UpdateUI(UserInfoUI.UserInfoType.All);
+        mainUI.userInfoUI.UpdateUI(userInfoType);
         wallUI.UpdateWallUI();
     }
 }

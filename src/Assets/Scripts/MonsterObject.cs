@@ -493,7 +493,7 @@ public class MonsterObject : TObject
             if ((!isBoss) && (StageManager.Instance.boss != null))
             {
                 newMoveXSpeed = newMoveXSpeed * 16.0f;
-                newMoveXSpeed = newMoveXSpeed * 16.0f;
+                newMoveYSpeed = newMoveYSpeed * 16.0f;
                 
                 moveSpeedUpValue = 10.0f;
             }
@@ -675,7 +675,7 @@ public class MonsterObject : TObject
 
         if (isCritical)
         {
-            damage = Mathf.RoundToInt(damage * 1.50f);
+            damage = (long)System.Math.Round(damage * 1.50);
         }
 
         this.hp -= damage;
@@ -901,7 +901,7 @@ public class MonsterObject : TObject
     {
         if (m_isShake)
         {
-            Vector3 pos = base.transform.position;
+            Vector3 pos = modelTransform.localPosition;
             if (m_shakeDuration > 0)
             {
                 float randomX = Random.Range(shakeAmount, -shakeAmount);

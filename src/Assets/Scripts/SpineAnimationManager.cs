@@ -212,6 +212,7 @@ public class SpineAnimationManager : MonoBehaviour
         }
 
         m_currentTrack = m_animationState.SetAnimation(track, animationName, loop);
+        m_skeletonAnimation.timeScale = speed;
 
         return true;
     }

@@ -56,7 +56,7 @@ public class TObject : MonoBehaviour
                 mCachedCollider2D = modelTransform.GetComponent<Collider2D>();
                 if (mCachedCollider2D == null)
                 {
-                    mCachedCollider2D = modelTransform.gameObject.AddComponent<Collider2D>();
+                    mCachedCollider2D = modelTransform.gameObject.AddComponent<BoxCollider2D>();
                 }
             }
 

@@ -70,7 +70,7 @@ public class UINumberLabel : MonoBehaviour {
         if (i == 0) {
             return 1;
         } else {
-            return (int)Mathf.Floor(Mathf.Log10(i)) + 1;
+            return (int)System.Math.Floor(System.Math.Log10(i)) + 1;
         }
     }
 
@@ -98,7 +98,7 @@ public class UINumberLabel : MonoBehaviour {
                 for (int i = len - 1; i >= 0; --i) {
                     int v = get(i);
                     if (v < 0) { return; }
-                    if (i != 0) {
+                    if (i != len - 1) {
                         pos += fontDefWidthPrefix[v];
                     }
                     m_childsT[i].localPosition = new Vector3(pos, 0, 0);
@@ -136,6 +136,14 @@ public class UINumberLabel : MonoBehaviour {
 
     void Update() {
         ReDraw();
+    }
+
+    void OnDestroy() {
+        if (m_childsM != null) {
+            for (int i = 0; i < m_childsM.Length; i++) {
+                Destroy(m_childsM[i]);
+            }
+        }
     }
 
 

@@ -1235,7 +1235,7 @@ public class UserRecord
 				return 7;
 			else if(wallSkillLv < 71)
 				return 8;
-			else if(wallSkillLv < 91)
+			else if(wallSkillLv < 81)
 				return 9;
 			else if(wallSkillLv < 91)
 				return 10;

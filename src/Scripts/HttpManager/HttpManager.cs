@@ -298,6 +298,10 @@ public class HttpManager : MonoBehaviour
             {
                 status = HttpStatus.Timeout;
             }
+            else
+            {
+                status = HttpStatus.Unknown;
+            }
         }
 
         object data = null;

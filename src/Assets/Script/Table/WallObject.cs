@@ -55,12 +55,12 @@ public class WallObject : MonoBehaviour
 	public void OnDamage(long damage)
 	{
 		hp -= damage;
-		UpdateInfo();
 		
 		if(hp <= 0)
 		{
 			hp = 0;
 		}
+		UpdateInfo();
 		
 		if(hp < GetFullHP() * 0.25f)
 		{

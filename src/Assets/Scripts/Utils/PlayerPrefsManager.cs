@@ -58,7 +58,7 @@ public class PlayerPrefsManager
 
 	public static void SetShowTimeForAD(DateTime showTIme){
 		showTimeForAD = showTIme;
-		PlayerPrefs.SetString("showTimeForAD", showTIme.ToString("yyyyMMddHHmmss"));
+		PlayerPrefs.SetString("showTimeForAD", showTIme.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
 	}
 
     public static int GetLang()
@@ -69,7 +69,7 @@ public class PlayerPrefsManager
         }
         else
         {
-            return PlayerPrefs.GetInt("LangType", 0);
+            return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 0 : 1);
         }
     }
 
@@ -81,7 +81,7 @@ public class PlayerPrefsManager
         }
         else
         {
-            return PlayerPrefs.GetInt("LangType", 0) == 0;
+            return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 0 : 1) == 0;
         }
     }
 

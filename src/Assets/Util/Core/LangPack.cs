@@ -125,6 +125,7 @@ public static class LangPack
 	
 	public static void LoadTable(string language)
 	{
+		mLanguage = language;
 		if (isLoadTable == false)
 		{
 			LoadFont();

@@ -733,7 +733,7 @@ public class HAObject : ListObjectBase {
 
 		titleAlign.SetAllign ();
 
-		haBtn.SetQuestAndShopBtn (isEndQuest, questData.rewardMeet[qdGrade].Get(), questData.rewardGold[qdGrade].Get(), questData.rewardGodStone[qdGrade].Get(), delegate {
+		haBtn.SetQuestAndShopBtn (isEndQuest, isEndQuest ? 0 : questData.rewardMeet[qdGrade].Get(), isEndQuest ? 0 : questData.rewardGold[qdGrade].Get(), isEndQuest ? 0 : questData.rewardGodStone[qdGrade].Get(), delegate {
 			_OnClickQuestBtn();
 		}, 0,0);
 

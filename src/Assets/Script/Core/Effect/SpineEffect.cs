@@ -38,9 +38,9 @@ public class SpineEffect : EffectObject
 
 	private void state_End(Spine.AnimationState state, int trackIndex)
 	{
+		skeletonAnimation.state.End -= state_End;
 		if(!m_isShow) return;
 
-		skeletonAnimation.state.End -= state_End;
 		if(m_eventTrigger != null) { m_eventTrigger(); m_eventTrigger = null; }
 
 		StartCoroutine(delayHideObject());

@@ -93,8 +93,9 @@ public class AlignItem : MonoBehaviour
 	{
 		get
 		{
-			if(isRightPivot) return Width + FixedSize.x;
-			if(isCenterPivot) return (Width + FixedSize.x) / 2;
+			float width = Width;
+			if(isRightPivot) return width + FixedSize.x;
+			if(isCenterPivot) return (width + FixedSize.x) / 2;
 			return 0;
 		}
 	}
@@ -103,8 +104,9 @@ public class AlignItem : MonoBehaviour
 	{
 		get
 		{
-			if(isLeftPivot) return Width + FixedSize.x;
-			if(isCenterPivot) return (Width + FixedSize.x) / 2;
+			float width = Width;
+			if(isLeftPivot) return width + FixedSize.x;
+			if(isCenterPivot) return (width + FixedSize.x) / 2;
 			return 0;
 		}
 	}
@@ -159,7 +161,7 @@ public class AlignItem : MonoBehaviour
 			pivotType = UIWidget.Pivot.Center;
 			switch(Type)
 			{
-				case ItemType.Collider: height = colliderCached.bounds.size.y; break;
+				case ItemType.Collider: height = (gameObject.GetComponent<BoxCollider2D>()).size.y; break;
 				case ItemType.Label: 
 					UILabel label = gameObject.GetComponent<UILabel>();
 					height = label.printedSize.y; 

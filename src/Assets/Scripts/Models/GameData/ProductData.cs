@@ -294,9 +294,8 @@ public class ProductData : HADataBase {
 			//없다면 구매 횟수 에 맞춰준다..
 			if(lvGroup == null || lvGroup.Length < 2)
 			{
-				lvGroup = new string[2];
-				lvGroup[0] = "1";
-				lvGroup[1] = string.Format("{0}", buyCount);
+				lvGroup = new string[1];
+				lvGroup[0] = string.Format("1,{0}", buyCount);
 			}
 			
 			string[] StageGroup = null;

@@ -198,7 +198,7 @@ public class StageData : HADataBase
 					if( int.TryParse(group[j],out monsterId) )
 					{
 						mAppearGroup[i].Add(new CytaVan.CSecureVar<int>());
-						mAppearGroup[i][j].Set(monsterId);
+						mAppearGroup[i][mAppearGroup[i].Count - 1].Set(monsterId);
 					}
 				}
 			}
@@ -271,7 +271,7 @@ public class StageData : HADataBase
 		}
 		else
 		{	
-			return Mathf.Clamp(Mathf.RoundToInt( minLv + ( ( maxLv - minLv ) / ( endStage - startStage + 1 ) ) ), minLv, maxLv);
+			return Mathf.Clamp(Mathf.RoundToInt( minLv + ( ( maxLv - minLv ) / (float)( endStage - startStage + 1 ) ) * ( stageLv - startStage ) ), minLv, maxLv);
 		}
 	}
 	

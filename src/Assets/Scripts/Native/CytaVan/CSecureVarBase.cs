@@ -287,13 +287,10 @@ namespace CytaVan
                 m_pstStrg[nOldIndex].bActive = false;
             }
 
-            // 무결성 체크 루틴이 활성되어 있으면...
-            if (NotifyEvent.bEnable)
-            {
-                // 무결성 체크를 위한 초기화 데이터를 가지고 있어야 함.
-                // 실제 사용중인 데이터를 체크하기 위해서 체크값 계산 및 저장.
-                SetIntegrityCheckValue(nIndex);
-            }
+            // 무결성 체크 루틴이 나중에 활성되어도 검사할 수 있도록 항상...
+            // 무결성 체크를 위한 초기화 데이터를 가지고 있어야 함.
+            // 실제 사용중인 데이터를 체크하기 위해서 체크값 계산 및 저장.
+            SetIntegrityCheckValue(nIndex);
             return true;
         }
 

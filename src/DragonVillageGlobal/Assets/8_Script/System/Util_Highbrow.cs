@@ -130,7 +130,10 @@ public class Highbrow : SA_Singleton<Highbrow>
         }
         else if (callBack != null)
         {
-            callBack();
+            if (_initializing && Application.platform == RuntimePlatform.Android)
+                _initCallback += callBack;
+            else
+                callBack();
         }
     }
 

@@ -88,12 +88,12 @@ public class CState_Monster_Die : CState_Monster_base {
                     EffectObject wealthMove = EffectObjectPool.Instance.ShowObject(EffectType.wealthEffect, null, null);
                     wealthMove.transform.position = headPosition;
                     ((WealthEffect)wealthMove).StartWealthEffect((int)ownerMonster.gold, (int)MoneyType.gold);
-                    effectStep = 1;
+                    effectStep = 2;
                 } else if(ownerMonster.godStone > 0) {
                     EffectObject wealthMove = EffectObjectPool.Instance.ShowObject(EffectType.wealthEffect, null, null);
                     wealthMove.transform.position = headPosition;
                     ((WealthEffect)wealthMove).StartWealthEffect((int)ownerMonster.godStone, (int)MoneyType.godStone);
-                    effectStep = 1;
+                    effectStep = 3;
                 } else {
                     effectStep = 3;
                 }
