@@ -137,9 +137,6 @@ public class ServiceWidgetTests : GameTest
         Assert.True(spine.CrossFade("walk", 0.3f, true));
         Assert.Equal("walk", spine.currentTrack.animation.name);
         Assert.Equal(0.3f, spine.currentTrack.mix);
-        Assert.True(spine.Play("attack", false, 2f));               // a new animation at its own speed
-        Assert.Equal(2f, skeleton.timeScale);
-        Assert.True(spine.CrossFade("walk", 0.3f, true));
 
         spine.Pause();
         float time = spine.currentTrack.time;
@@ -148,6 +145,8 @@ public class ServiceWidgetTests : GameTest
         spine.Play(1f);
         Seconds(0.1f);
         Assert.True(spine.currentTrack.time > time);
+        Assert.True(spine.Play("attack", false, 2f));               // a new animation at its own speed
+        Assert.Equal(2f, skeleton.timeScale);
 
         heard.Clear();
         spine.Stop();

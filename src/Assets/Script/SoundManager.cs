@@ -292,12 +292,9 @@ public class SoundManager : MonoBehaviour
         if (audioClip != null && m_activeSoundInfo.ContainsKey(audioClip) == true)
         {
             ActiveSoundInfo activeSoundInfo = m_activeSoundInfo[audioClip];
-            if (activeSoundInfo.activeSoundObjList.Count > 0 && activeSoundInfo.index < activeSoundInfo.activeSoundObjList.Count)
+            foreach (SoundObject soundObj in activeSoundInfo.activeSoundObjList.ToArray())
             {
-                foreach (SoundObject soundObj in activeSoundInfo.activeSoundObjList.ToArray())
-                {
-                    soundObj.StopSound();
-                }
+                soundObj.StopSound();
             }
         }
     }

@@ -81,7 +81,7 @@ public class PlayerPrefsManager
         }
         else
         {
-            return PlayerPrefs.GetInt("LangType", Application.systemLanguage == SystemLanguage.Korean ? 0 : 1) == 0;
+            return GetLang() == 0;
         }
     }
 
