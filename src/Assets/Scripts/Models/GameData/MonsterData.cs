@@ -1,6 +1,6 @@
 using UnityEngine;
 using JsonFx.Json;
-using CytaVanLib;
+using CytaVan;
 
 /// <summary>
 /// 몬스터 타입 테이블

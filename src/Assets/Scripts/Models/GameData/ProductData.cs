@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using JsonFx.Json;
-using CytaVanLib;
+using CytaVan;
 
 /// <summary>
 /// 상품 타입 종류 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JsonFx.Json;
-using CytaVanLib;
+using CytaVan;
 
 /// <summary>
 /// 미션 타입

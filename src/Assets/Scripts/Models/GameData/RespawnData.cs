@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using JsonFx.Json;
-using CytaVanLib;
+using CytaVan;
 
 /// <summary>
 /// 몬스터 리스폰 확률 테이블

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CytaVanLib;
+using CytaVan;
 using UnityEngine;
 
 /// <summary>
