@@ -274,12 +274,11 @@ public class GameScene
 
         foreach (EffectType type in new[] { EffectType.captured, EffectType.lucky })
         {
-            EffectType effectType = type;
             Resources.RegisterPrefab("Effect/" + type, () =>
             {
-                GameObject go = Go(effectType.ToString(), null);
+                GameObject go = Go(type.ToString(), null);
                 go.AddComponent<SkeletonAnimation>();
-                go.AddComponent<SpineEffect>().effectType = effectType;
+                go.AddComponent<SpineEffect>().effectType = type;
                 return go;
             });
         }
