@@ -91,12 +91,11 @@ public class HunterObject : TObject {
     public void EquipItem() {
         foreach(KeyValuePair<string, SkeletonAnimation> model in mModels) {
             SkeletonAnimation skeletonAnimation = model.Value;
-            UserRecord.HunterRecord temphunterRecord = (hunterType == HunterType.hunter ? UserRecord.hunterRecord : UserRecord.jeffRecord);
-            skeletonAnimation.skeleton.SetSkin(temphunterRecord.GetEquipArmor().skin);
-            if(model.Key == temphunterRecord.GetEquipWeapon().model) {
-                skeletonAnimation.skeleton.SetAttachment("weapon", temphunterRecord.GetEquipWeapon().weaponName);
+            skeletonAnimation.skeleton.SetSkin(hunterRecord.GetEquipArmor().skin);
+            if(model.Key == hunterRecord.GetEquipWeapon().model) {
+                skeletonAnimation.skeleton.SetAttachment("weapon", hunterRecord.GetEquipWeapon().weaponName);
             }
-            skeletonAnimation.transform.localScale = (model.Key == temphunterRecord.GetEquipWeapon().model ? Vector3.one : Vector3.zero);
+            skeletonAnimation.transform.localScale = (model.Key == hunterRecord.GetEquipWeapon().model ? Vector3.one : Vector3.zero);
         }
     }
 
