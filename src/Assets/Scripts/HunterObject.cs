@@ -102,7 +102,7 @@ public class HunterObject : TObject {
     public void Attack(MonsterObject target, Vector3 hitPosition) {
         if(target != null) {
             SoundManager.instance.PlayUISound(SoundManager.SoundType.weapon, hunterRecord.GetEquipWeapon().hitSound);
-            target.OnDamage(hunterRecord.GetAttack() + hunterRecord.GetEquipWeapon().attack, hunterRecord.CheckCritiacl(), hitPosition);
+            target.OnDamage(hunterRecord.GetAttack() + hunterRecord.GetEquipWeapon().attack, hunterRecord.CheckCritical(), hitPosition);
         }
 
         hp = hp - hunterRecord.GetEquipWeapon().rebound;

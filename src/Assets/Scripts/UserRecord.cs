@@ -243,7 +243,7 @@ public class UserRecord
 			return Util.Rand(1, 1000) <= GetLucky();
 		}
 		
-		public bool CheckCritiacl()
+		public bool CheckCritical()
 		{
 			WeaponData data = GetEquipWeapon();
 			if(data == null || data.critical <= 0)
