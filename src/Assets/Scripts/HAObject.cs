@@ -572,7 +572,7 @@ public class HAObject : ListObjectBase {
 					else
 					{
 						
-						GameAnalytics.tracePurchase(productData.productID.ToString() , (float)productData.priceUSD, (float)productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
+						GameAnalytics.tracePurchase(productData.productID.ToString() , productData.priceUSD, productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
 					}
 					
 				}});
@@ -597,7 +597,7 @@ public class HAObject : ListObjectBase {
 					else
 					{
 						
-						GameAnalytics.tracePurchase(productData.productID.ToString() , (float)productData.priceUSD, (float)productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
+						GameAnalytics.tracePurchase(productData.productID.ToString() , productData.priceUSD, productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
 					}
 				}});
 			
@@ -619,7 +619,7 @@ public class HAObject : ListObjectBase {
 					else
 					{
 						
-						GameAnalytics.tracePurchase(productData.productID.ToString() , (float)productData.priceUSD, (float)productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
+						GameAnalytics.tracePurchase(productData.productID.ToString() , productData.priceUSD, productData.priceUSD,"USD", UserRecord.hunterRecord.totalLv);
 					}
 				}});
 			
