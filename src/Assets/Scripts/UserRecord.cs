@@ -83,13 +83,13 @@ public class UserRecord
 		return stageLv <= UserRecord.inventoryRecord.weaponSkillLv;
 	}
 
-	public static bool BuyItem(HunterRecord hunterData, int itemID)
+	public static bool BuyItem(HunterRecord record, int itemID)
 	{
-		if(hunterData.name == "Hunter")
+		if(record.name == "Hunter")
 		{
 			if(UserRecord.inventoryRecord.BuyItem_Hunter(itemID))
 			{
-				hunterData.EquipItem(itemID);
+				record.EquipItem(itemID);
 				return true;
 			}
 			else
@@ -101,7 +101,7 @@ public class UserRecord
 		{
 			if(UserRecord.inventoryRecord.BuyItem_Jeff(itemID))
 			{
-				hunterData.EquipItem(itemID);
+				record.EquipItem(itemID);
 				return true;
 			}
 			else
@@ -113,9 +113,9 @@ public class UserRecord
 
 	}
 
-	public static bool IsOwnedItem(HunterRecord hunterData, int itemID)
+	public static bool IsOwnedItem(HunterRecord record, int itemID)
 	{
-		if(hunterData.name == "Hunter")
+		if(record.name == "Hunter")
 		{
 			return UserRecord.inventoryRecord.isOwnedItem_Hunter(itemID);
 		}
@@ -125,30 +125,30 @@ public class UserRecord
 		}
 	}
 
-	public static void UpgradeHunter(HunterRecord hunterData, ProductData.ProductID productID)
+	public static void UpgradeHunter(HunterRecord record, ProductData.ProductID productID)
 	{
 		switch(productID)
 		{
 			case ProductData.ProductID.upgrade_attack:
-				hunterData.attackLevelUp();
+				record.attackLevelUp();
 				break;
 
 			case ProductData.ProductID.upgrade_attack_speed:
-				hunterData.specialLevelUp();
+				record.specialLevelUp();
 				break;
 
 			case ProductData.ProductID.upgrade_hp:
-				hunterData.healthLevelUp();
+				record.healthLevelUp();
 				ObjectManager.Instance.player.UpdateHPGauge();
 				ObjectManager.Instance.npc.UpdateHPGauge();
 				break;
 
 			case ProductData.ProductID.upgrade_recovery_hp:
-				hunterData.recoveryLevelUp();
+				record.recoveryLevelUp();
 				break;
 
 			case ProductData.ProductID.upgrade_lucky:
-				hunterData.specialLevelUp();
+				record.specialLevelUp();
 				break;
 		}
 	}
