@@ -894,13 +894,13 @@ public class UserRecord
 				}
 				if(datas[1] != string.Empty && datas[1] != null)
 				{
-					string[] sectors = datas[1].Split(',');
-					if(sectors.Length % 2 == 0)
+					string[] grades = datas[1].Split(',');
+					if(grades.Length % 2 == 0)
 					{
-						for(int i = 0; i < sectors.Length; i+=2)
+						for(int i = 0; i < grades.Length; i+=2)
 						{
-							questGradeDic.Add(int.Parse(sectors[i + 0]), new CSecureVar<int>());
-							questGradeDic[int.Parse(sectors[i + 0])].Set(int.Parse(sectors[i + 1]));
+							questGradeDic.Add(int.Parse(grades[i + 0]), new CSecureVar<int>());
+							questGradeDic[int.Parse(grades[i + 0])].Set(int.Parse(grades[i + 1]));
 						}
 					}
 				}
