@@ -98,7 +98,7 @@ public class HAObject : ListObjectBase {
 		itemIcon.color = new Color(1f, 1f, 1f, 1f);
 		itemIconBG.gameObject.SetActive(false);
 
-		bool isOwnedItem = false;
+		bool isLockedItem = false;
 
 		if (coreData is WeaponData) {
 			WeaponData wd = (WeaponData)coreData;
@@ -108,11 +108,11 @@ public class HAObject : ListObjectBase {
 
 			if(MainUI.Instance.State == MainUI.UIState.hunter_equip)
 			{
-				isOwnedItem = !UserRecord.inventoryRecord.isOwnedItem_Hunter(wd.weaponID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Hunter(wd.weaponID);
+				isLockedItem = !UserRecord.inventoryRecord.isOwnedItem_Hunter(wd.weaponID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Hunter(wd.weaponID);
 			}
 			else
 			{
-				isOwnedItem = !UserRecord.inventoryRecord.isOwnedItem_Jeff(wd.weaponID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Jeff(wd.weaponID);
+				isLockedItem = !UserRecord.inventoryRecord.isOwnedItem_Jeff(wd.weaponID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Jeff(wd.weaponID);
 			}
 
 			int idx = 0;
@@ -191,17 +191,17 @@ public class HAObject : ListObjectBase {
 
 			if(MainUI.Instance.State == MainUI.UIState.hunter_equip)
 			{
-				isOwnedItem = !UserRecord.inventoryRecord.isOwnedItem_Hunter(ad.armorID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Hunter(ad.armorID);
+				isLockedItem = !UserRecord.inventoryRecord.isOwnedItem_Hunter(ad.armorID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Hunter(ad.armorID);
 			}
 			else
 			{
-				isOwnedItem = !UserRecord.inventoryRecord.isOwnedItem_Jeff(ad.armorID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Jeff(ad.armorID);
+				isLockedItem = !UserRecord.inventoryRecord.isOwnedItem_Jeff(ad.armorID - 1) && !UserRecord.inventoryRecord.isOwnedItem_Jeff(ad.armorID);
 			}
 
 			haBtn.SetEquipBtn(ad, delegate{OnClickItemBuy();});
 		}
 
-		lockPanel.SetActive (isOwnedItem);
+		lockPanel.SetActive (isLockedItem);
 		ItemDescAlign.SetAllign(); 
 	}
 
