@@ -697,10 +697,10 @@ public class HAObject : ListObjectBase {
 			textDescLabel.text = string.Format (LangPack.Get (questData.questType.ToString ()), MonsterTable.GetMonsterData (questData.targetID).name, goalVal); 
 			break;
 		case QuestData.QuestType.collect:
-			string colMarker = questData.targetID == 0 ? "meat" : "gold";
-			itemIcon.spriteName = string.Format ("icon_get{0}", colMarker);
+			string wealthName = questData.targetID == 0 ? "meat" : "gold";
+			itemIcon.spriteName = string.Format ("icon_get{0}", wealthName);
 			currentVal = questData.targetID == 0 ? UserRecord.wealthRecord.totalMeet : UserRecord.wealthRecord.totalGold;
-			textDescLabel.text = string.Format (LangPack.Get (questData.questType.ToString ()), LangPack.Get (colMarker), goalVal); 
+			textDescLabel.text = string.Format (LangPack.Get (questData.questType.ToString ()), LangPack.Get (wealthName), goalVal); 
 			break;
 		case QuestData.QuestType.level_up:
 			itemIcon.spriteName = "icon_level";
