@@ -1,3 +1,3 @@
-// The game's own event message ids (the source file was missing); CEventMessage only holds one.
+// The game's own event message ids; CEventMessage only holds one.
 public enum EventMessageID {
 }

@@ -1,4 +1,4 @@
-// The game's own HP gauge (its source was missing): sits on the UI/HPGauge prefab over a monster
+// The game's own HP gauge: sits on the UI/HPGauge prefab over a monster
 // and fills by the monster's hp / maxHp.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The game's own cloud save manager (its source was missing): backs up and restores the exported
+// The game's own cloud save manager: backs up and restores the exported
 // user record through the cloud service (CloudStorage).
 using System;
 

@@ -1,4 +1,4 @@
-// The game's own FSM definitions (the source file was missing).
+// The game's own FSM definitions.
 // Every Transition() casts an FSM_INPUT to an FSM_STATE, so FSM_INPUT_ID_X has the value of FSM_STATE_ID_X.
 
 // state ids

@@ -1,4 +1,4 @@
-// The CytaVan secure-variable definitions (the source file was missing).
+// The CytaVan secure-variable definitions.
 namespace CytaVan
 {
     // byte size of the protected value types; MAX sizes every storage buffer
