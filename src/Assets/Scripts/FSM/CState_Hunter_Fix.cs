@@ -48,7 +48,6 @@ public class CState_Hunter_Fix : CState_Hunter_Base
 	{
 		nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-		FSM_INPUT nativeInputID = FSMMsg.mInputID;
 		if( nextStateID == FSM_STATE.FSM_STATE_ID_TIRED )
 		{
 			return false;

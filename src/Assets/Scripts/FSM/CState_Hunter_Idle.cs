@@ -55,7 +55,6 @@ public class CState_Hunter_Idle : CState_Hunter_Base
 	{
 		nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-		FSM_INPUT nativeInputID = FSMMsg.mInputID;
 		return true;
 	}
 }

@@ -46,8 +46,6 @@ public class CState_Hunter_Ready : CState_Hunter_Base
 	{
 		nextStateID = (FSM_STATE)FSMMsg.mInputID;
 		
-		FSM_INPUT nativeInputID = FSMMsg.mInputID;
-		
 		return true;
 	}
 }

@@ -67,7 +67,6 @@ public class CState_Hunter_Tired : CState_Hunter_Base
 	{
 		nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-		FSM_INPUT nativeInputID = FSMMsg.mInputID;
 		if( nextStateID == FSM_STATE.FSM_STATE_ID_FIX )
 		{
 			ownerHunter.SetTired(false);

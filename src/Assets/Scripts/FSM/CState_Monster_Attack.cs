@@ -83,7 +83,6 @@ public class CState_Monster_Attack : CState_Monster_base
 	{
 		nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-		FSM_INPUT nativeInputID = FSMMsg.mInputID;
 		return true;
 	}
 }

@@ -215,8 +215,6 @@ public class CState_Monster_Die : CState_Monster_base {
     public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nextStateID) {
         nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-        FSM_INPUT input = FSMMsg.mInputID;
-
         if(stateStepID != STATE_STEP.STATE_STEP_END) {
             return false;
         }

@@ -95,8 +95,6 @@ public class CState_Monster_Idle : CState_Monster_base {
     public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nextStateID) {
         nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-        FSM_INPUT input = FSMMsg.mInputID;
-
         if(nextStateID == FSM_STATE.FSM_STATE_ID_IDLE && !ownerMonster.AvailableAnimtionName("idle")) {
             return false;
         }
