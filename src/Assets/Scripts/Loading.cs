@@ -111,7 +111,7 @@ public class Loading : MonoBehaviour {
             m_hideAnimTimer += Time.deltaTime;
             float timerRate = m_hideAnimTimer / m_hideAnimTime;
             timerRate = timerRate <= 1f ? timerRate : 1f;
-            m_transform.localScale = Vector3.one * (float)Easing.EaseInOut(1 - timerRate, EasingType.Cubic);
+            m_transform.localScale = Vector3.one * Easing.EaseInOut(1 - timerRate, EasingType.Cubic);
 
             if(timerRate >= 0.6) {
                 GameObject.Destroy(m_instance.gameObject);

@@ -64,19 +64,19 @@ namespace CytaVan
 			switch(m_nTypeSize)
 			{
 				case (int)CMD_SIZE.CMD_SIZE_BOOL:
-					return typeof(T).Equals(typeof(bool)) ? ConvertBool(buf) : (T)ConvertInt16(buf);
+					return typeof(T).Equals(typeof(bool)) ? ConvertBool(buf) : ConvertInt16(buf);
 
 				case (int)CMD_SIZE.CMD_SIZE_SHORT:
 					return typeof(T).Equals(typeof(ushort)) || typeof(T).Equals(typeof(char)) ? (T)Convert.ChangeType(BitConverter.ToUInt16(buf, 0), typeof(T)) : ConvertInt16(buf);
 
 				case (int)CMD_SIZE.CMD_SIZE_INT:
-					return typeof(T).Equals(typeof(float)) ? ConvertFloat(buf) : typeof(T).Equals(typeof(uint)) ? (T)Convert.ChangeType(BitConverter.ToUInt32(buf, 0), typeof(T)) : (T)ConvertInt32(buf);
+					return typeof(T).Equals(typeof(float)) ? ConvertFloat(buf) : typeof(T).Equals(typeof(uint)) ? (T)Convert.ChangeType(BitConverter.ToUInt32(buf, 0), typeof(T)) : ConvertInt32(buf);
 
 				case (int)CMD_SIZE.CMD_SIZE_LONG:
-					return typeof(T).Equals(typeof(double)) ? ConvertDouble(buf) : typeof(T).Equals(typeof(ulong)) ? (T)Convert.ChangeType(BitConverter.ToUInt64(buf, 0), typeof(T)) : (T)ConvertInt64(buf);
+					return typeof(T).Equals(typeof(double)) ? ConvertDouble(buf) : typeof(T).Equals(typeof(ulong)) ? (T)Convert.ChangeType(BitConverter.ToUInt64(buf, 0), typeof(T)) : ConvertInt64(buf);
 
                 default:
-                    return (T)ConvertInt64(buf);
+                    return ConvertInt64(buf);
 						
 			}
 		}

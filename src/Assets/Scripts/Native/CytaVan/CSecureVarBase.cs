@@ -76,7 +76,7 @@ namespace CytaVan
         // 특정 범위의 무작위 수를 뽑아낸다...
         protected int GetRandom(int nMin, int nMax)
         {
-            int nVal = (int)((uint)WellRng.WELLRNG512() % (nMax - nMin + 1)) + nMin;
+            int nVal = (int)(WellRng.WELLRNG512() % (nMax - nMin + 1)) + nMin;
            
             return nVal;
         }
@@ -116,7 +116,7 @@ namespace CytaVan
         // Tick 시간 얻기...
         protected int GetTickTime()
         {
-            return ((int)System.Environment.TickCount);
+            return System.Environment.TickCount;
 
         }
 
