@@ -202,15 +202,11 @@ public class TObject : MonoBehaviour
 
     public virtual Spine.TrackEntry PlayAnimtion(string animationName, bool loop = false)
     {
-        Spine.TrackEntry entry = null;
-        entry = modelSkeleton.state.SetAnimation(0, animationName, loop);
-        return entry;
+        return modelSkeleton.state.SetAnimation(0, animationName, loop);
     }
 
     public virtual Spine.TrackEntry PlayAnimtionQued(string animationName, bool loop = false, int delayTime = 0)
     {
-        Spine.TrackEntry entry = null;
-        entry = modelSkeleton.state.AddAnimation(0, animationName, loop, delayTime);
-        return entry;
+        return modelSkeleton.state.AddAnimation(0, animationName, loop, delayTime);
     }
 }

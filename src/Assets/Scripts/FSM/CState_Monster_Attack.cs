@@ -36,8 +36,7 @@ public class CState_Monster_Attack : CState_Monster_base
 
 	public override void OnEnter ()
 	{
-		TrackEntry trackEntry = null;
-		trackEntry = ownerMonster.PlayAnimtion("attack", false);
+		TrackEntry trackEntry = ownerMonster.PlayAnimtion("attack", false);
 
 		if( ownerMonster.monsterData.attackSound != string.Empty )
 		{

@@ -13,8 +13,7 @@ public class CState_Monster_Idle : CState_Monster_base {
             } else if(ownerMonster.AvailableAnimtionName("idle_end")) {
                 if(!isEnd) {
 
-                    Spine.TrackEntry trackEntry = null;
-                    trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
+                    Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
                     
                     if(trackEntry != null) {
                         isEnd = true;
@@ -29,8 +28,7 @@ public class CState_Monster_Idle : CState_Monster_base {
         } else if(ownerMonster.AvailableAnimtionName("idle_end")) {
             if(!isEnd) {
 
-                Spine.TrackEntry trackEntry = null;
-                trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
+                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
                 if(trackEntry != null) {
                     isEnd = true;
                     trackEntry.End += trackEntry_End;
