@@ -26,7 +26,7 @@ public class FadeInOutManager : MonoBehaviour
 
     private IEnumerator FadeOut(GameObject fadeTarget, float fadeTime, System.Action endAction = null)
     {
-        TweenAlpha.Begin(fadeTarget, fadeTime, 0000000000000000000f);
+        TweenAlpha.Begin(fadeTarget, fadeTime, 0f);
         yield return new WaitForSeconds(fadeTime);
         if (endAction != null)
             endAction();
