@@ -53,7 +53,7 @@ public class EffectObjectPool : MonoBehaviour
 
 	public IEnumerator Init()
 	{
-		for(EffectType effectType = EffectType.captured; (int)effectType < 4; effectType++)
+		for(EffectType effectType = EffectType.captured; effectType < EffectType.None; effectType++)
 		{
 			int cacheCount = 0; 
 			switch (effectType) 
