@@ -70,7 +70,7 @@ public class EffectObject : MonoBehaviour
 	public virtual void ActiveObject()
 	{
 		// 从对象池中取出特效
-		if((bool)EffectObjectPool.Instance)
+		if(EffectObjectPool.Instance)
 		{
 			EffectObjectPool.Instance.ActiveObject(this);
 		}
@@ -81,7 +81,7 @@ public class EffectObject : MonoBehaviour
 	/// </summary>
 	public virtual void DeactiveObject()
 	{
-		if((bool)EffectObjectPool.Instance)
+		if(EffectObjectPool.Instance)
 		{
 			EffectObjectPool.Instance.DeactiveUnit(this);
 		}
