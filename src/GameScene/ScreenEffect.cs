@@ -109,7 +109,7 @@ public class ScreenEffect : MonoBehaviour
                 this.stagePanel.ResetToBeginning();
                 this.stagePanel.PlayForward();
 
-                SA_Singleton<ObjectManager>.Instance.DeactiveMonsterAll();
+                ObjectManager.Instance.DeactiveMonsterAll();
             };
 
             this.process = () =>
@@ -118,7 +118,7 @@ public class ScreenEffect : MonoBehaviour
                 {
                     process();
                 }
-                SA_Singleton<ObjectManager>.Instance.DeactiveMonsterAll();
+                ObjectManager.Instance.DeactiveMonsterAll();
             };
             this.PlayWhiteScreenEffect(2f, 1f, ScreenEffect.WhiteScreenEffectType.FadeInFadeOut, true);
         }

@@ -212,7 +212,7 @@ public class AnimController : MonoBehaviour
 
 		if (m_currentTouchInfo.phase == TouchPhase.Ended || m_currentTouchInfo.phase == TouchPhase.Canceled)
 		{
-			if (SA_Singleton<ObjectManager>.Instance.isEnableAnimController())
+			if (ObjectManager.Instance.isEnableAnimController())
 			{
 				RaycastHit2D hit;
 				MonsterObject target = null;
@@ -227,7 +227,7 @@ public class AnimController : MonoBehaviour
 					}
 				}
 				
-				SA_Singleton<ObjectManager>.Instance.player.Attack(target, hitPoint);
+				ObjectManager.Instance.player.Attack(target, hitPoint);
 				
 				if (cachedAnimTransform.gameObject.activeSelf)
 				{
@@ -239,12 +239,12 @@ public class AnimController : MonoBehaviour
 		}
 		else
 		{
-			if(!cachedAnimTransform.gameObject.activeSelf && SA_Singleton<ObjectManager>.Instance.isEnableAnimController())
+			if(!cachedAnimTransform.gameObject.activeSelf && ObjectManager.Instance.isEnableAnimController())
 			{
 				cachedAnimTransform.gameObject.SetActive(true);
-				SA_Singleton<ObjectManager>.Instance.player.Ready();
+				ObjectManager.Instance.player.Ready();
 			}
-			else if (cachedAnimTransform.gameObject.activeSelf && !SA_Singleton<ObjectManager>.Instance.isEnableAnimController())
+			else if (cachedAnimTransform.gameObject.activeSelf && !ObjectManager.Instance.isEnableAnimController())
 			{
 				cachedAnimTransform.gameObject.SetActive(false);
 			}
