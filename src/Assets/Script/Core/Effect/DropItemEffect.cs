@@ -23,7 +23,7 @@ public class DropItemEffect : EffectObject {
 
 	public void StartPopEffect(int wealthType)
 	{
-		skeletonAnimation.skeleton.SetSkin(wealthType == 0 ? "meet" : (wealthType == 1 ? "gold" : "godstone"));
+		skeletonAnimation.skeleton.SetSkin(wealthType == (int)MoneyType.meet ? "meet" : (wealthType == (int)MoneyType.gold ? "gold" : "godstone"));
 		skeletonAnimation.state.SetAnimation(0, animationName, isLoop);
 		skeletonAnimation.timeScale = Util.RandFloat(0.8f, 1.2f);
 		

@@ -82,9 +82,9 @@ public class WealthEffect : EffectObject
 		Vector3 scale = Vector3.one;
 		switch(fontType)
 		{
-			case 0: wealthLabel.offsets = meetOffset; height = 0.6f; break;
-			case 1: wealthLabel.offsets = goldOffset; height = 0.6f; break;
-			case 2: wealthLabel.offsets = godstoneOffset; height = 0.6f; break;
+			case (int)MoneyType.meet: wealthLabel.offsets = meetOffset; height = 0.6f; break;
+			case (int)MoneyType.gold: wealthLabel.offsets = goldOffset; height = 0.6f; break;
+			case (int)MoneyType.godStone: wealthLabel.offsets = godstoneOffset; height = 0.6f; break;
 			case 3: wealthLabel.offsets = damageOffset; scale *= 1.3f; break;
 		}
 		wealthLabel.transform.localScale = scale;
