@@ -18,7 +18,7 @@ public class AnimController : MonoBehaviour
 	public float					m_moveSpeed = 10.0f;
 	private Vector3					m_animPosition = Vector3.zero;
 
-	private int						m_layerMask;
+	private int						m_objectLayer;
 
 	public static AnimController Instance
 	{
@@ -81,7 +81,7 @@ public class AnimController : MonoBehaviour
 		cachedAnimTransform.gameObject.SetActive(false);
 		m_animPosition = Vector3.zero;
 
-		m_layerMask		= LayerMask.NameToLayer("Object");
+		m_objectLayer		= LayerMask.NameToLayer("Object");
 	}
 
 	public void SetBackColor(Color color)
@@ -109,7 +109,7 @@ public class AnimController : MonoBehaviour
 	public bool Raycast2D(Vector2 touchPosition, out RaycastHit2D hit)
 	{
 		Camera cam = ingameCamera.ScreenCamera;
-		int layerMask = 1 << m_layerMask;
+		int layerMask = 1 << m_objectLayer;
 
 		if (cam != null)
 		{
@@ -128,7 +128,7 @@ public class AnimController : MonoBehaviour
 	public bool BoxCast(Vector2 touchPosition, out RaycastHit2D hit)
 	{
 		Camera cam = ingameCamera.ScreenCamera;
-		int layerMask = 1 << m_layerMask;
+		int layerMask = 1 << m_objectLayer;
 
 		if (cam != null)
 		{
