@@ -31,7 +31,7 @@ public class MessagePopup : MonoBehaviour {
         
         textLabel.text = text;
         
-        float width = Mathf.Max(textLabel.printedSize.x + textMargin, (float)messageBoxMinWidth);
+        float width = Mathf.Max(textLabel.printedSize.x + textMargin, messageBoxMinWidth);
         textBox.width = Mathf.RoundToInt(width);
         
         Vector3 pos = centerPosition;
