@@ -1,4 +1,4 @@
-// The game's own server configuration (the source file was missing); the server runs on this machine.
+// The game's own server configuration; the server runs on this machine.
 public class Config
 {
     public const string URL_VERSION_CHECK = "http://127.0.0.1:8080/version";

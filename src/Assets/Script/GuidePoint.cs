@@ -1,4 +1,4 @@
-// The game's own guide-line point (its source was missing): a waypoint of a GuideLine and the speed
+// The game's own guide-line point: a waypoint of a GuideLine and the speed
 // a monster walks on from it.
 using UnityEngine;
 

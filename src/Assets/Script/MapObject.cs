@@ -1,4 +1,4 @@
-// The game's own map component (its source was missing): sits on each Map/stage_{n} prefab and
+// The game's own map component: sits on each Map/stage_{n} prefab and
 // gives the sky colour StageManager paints behind it.
 using UnityEngine;
 

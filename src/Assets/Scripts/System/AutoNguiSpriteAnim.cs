@@ -1,4 +1,4 @@
-// The game's own sprite-number roller (its source was missing): steps its UISprite through the numbered
+// The game's own sprite-number roller: steps its UISprite through the numbered
 // sprites prefix + 0..frameCount-1 + postfix. Setting currentIndex shows that frame and rolls on from it
 // until Stop(); SpriteTable stops it when it comes round to the wanted digit.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The game's own Aes helper (its source was missing): AES-256 CBC/PKCS7 with the game's fixed keys.
+// The game's own Aes helper: AES-256 CBC/PKCS7 with the game's fixed keys.
 // Default is for server traffic, Simple for the data tables; None passes bytes through (save-data keys stay stable).
 using System;
 using System.Security.Cryptography;

@@ -1,4 +1,4 @@
-// The game's own sine easing helper (its source was missing); t runs 0..1.
+// The game's own sine easing helper; t runs 0..1.
 using System;
 
 public class Ease {

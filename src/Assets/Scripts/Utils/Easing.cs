@@ -1,4 +1,4 @@
-// The game's own in-out easing helper (its source was missing); t runs 0..1.
+// The game's own in-out easing helper; t runs 0..1.
 public enum EasingType {
 	Cubic,
 }

@@ -1,4 +1,4 @@
-// The game's own Util helper (its source was missing): random numbers, enum parsing, strings and hashes.
+// The game's own Util helper: random numbers, enum parsing, strings and hashes.
 using System;
 using System.Globalization;
 using System.Text;

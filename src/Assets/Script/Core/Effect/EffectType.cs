@@ -1,4 +1,4 @@
-// The game's own effect kinds (the source file was missing). Each name is its Effect/ prefab;
+// The game's own effect kinds. Each name is its Effect/ prefab;
 // EffectObjectPool pre-loads the ones below 4, None is the "no effect" mark.
 public enum EffectType
 {

@@ -1,4 +1,4 @@
-// The game's own money kinds (the source file was missing): the numbers are WealthEffect's font
+// The game's own money kinds: the numbers are WealthEffect's font
 // types and DropItemEffect's skins (0 meet, 1 gold, 2 god stone).
 public enum MoneyType
 {

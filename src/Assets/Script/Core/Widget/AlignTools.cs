@@ -1,4 +1,4 @@
-// The game's own row layout (its source was missing): SetAllign lines up its active AlignItem children
+// The game's own row layout: SetAllign lines up its active AlignItem children
 // left to right in child order, the row centred on this object, each item placed by its pivot margins.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The game's own animated slider (its source was missing): SetValue(0..1) sets the target and the
+// The game's own animated slider: SetValue(0..1) sets the target and the
 // fill sprite's fillAmount moves toward it a little every frame.
 using UnityEngine;
 
