@@ -142,7 +142,7 @@ public class HunterObject : TObject {
         CFSM.SendFSMMessage(this, FSM_INPUT.FSM_INPUT_ID_READY);
     }
 
-    public override bool AvailableAnimtionName(string animationName) {
+    public override bool AvailableAnimationName(string animationName) {
         foreach(KeyValuePair<string, SkeletonAnimation> model in mModels) {
             SkeletonAnimation skeletonAnimation = model.Value;
             if(skeletonAnimation.state.Data.skeletonData.FindAnimation(animationName) == null) {
@@ -167,7 +167,7 @@ public class HunterObject : TObject {
         return true;
     }
 
-    public override TrackEntry PlayAnimtion(string animationName, bool loop = false) {
+    public override TrackEntry PlayAnimation(string animationName, bool loop = false) {
         TrackEntry tempTrackEntry = null;
 
         foreach(KeyValuePair<string, SkeletonAnimation> model in mModels) {
@@ -178,7 +178,7 @@ public class HunterObject : TObject {
         return tempTrackEntry;
     }
 
-    public override TrackEntry PlayAnimtionQued(string animationName, bool loop = false, int delayTime = 0) {
+    public override TrackEntry PlayAnimationQueued(string animationName, bool loop = false, int delayTime = 0) {
         TrackEntry tempTrackEntry = null;
 
         foreach(KeyValuePair<string, SkeletonAnimation> model in mModels) {

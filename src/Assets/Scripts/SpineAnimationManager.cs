@@ -125,12 +125,12 @@ public class SpineAnimationManager : MonoBehaviour
         }
     }
 
-    bool AvailableAnimtion()
+    bool AvailableAnimation()
     {
         return (m_animationState != null);
     }
 
-    public bool AvailableAnimtion(string animationName)
+    public bool AvailableAnimation(string animationName)
     {
         return (m_skeletonAnimation != null && GetAnimation(animationName) != null);
     }
@@ -143,7 +143,7 @@ public class SpineAnimationManager : MonoBehaviour
             return Play(animationName, loop, speed, track);
         }
 
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -164,7 +164,7 @@ public class SpineAnimationManager : MonoBehaviour
             return Play(animationName, loop, speed, track);
         }
 
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -203,7 +203,7 @@ public class SpineAnimationManager : MonoBehaviour
     // 첫 바로 시작
     public bool Play(string animationName, bool loop = false, float speed = 1f, int track = 0)
     {
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -219,7 +219,7 @@ public class SpineAnimationManager : MonoBehaviour
 
     public bool PlayQueued(string animationName, bool loop = false, float speed = 1f, int track = 0, float delay = 0f)
     {
-        if (!AvailableAnimtion(animationName))
+        if (!AvailableAnimation(animationName))
             return false;
 
         if (m_isStop || m_isPause)
@@ -239,12 +239,12 @@ public class SpineAnimationManager : MonoBehaviour
         return m_currentTrack.loop ? true : (m_currentTrack.time < m_currentTrack.endTime);
     }
 
-    public bool IsPlaying(string aniamtionName)
+    public bool IsPlaying(string animationName)
     {
         if (m_currentTrack == null)
             return false;
 
-        if (m_currentTrack.animation.name != aniamtionName)
+        if (m_currentTrack.animation.name != animationName)
             return false;
 
         return m_currentTrack.loop ? true : (m_currentTrack.time < m_currentTrack.endTime);

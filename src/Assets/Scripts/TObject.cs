@@ -190,7 +190,7 @@ public class TObject : MonoBehaviour
         return true;
     }
 
-    public virtual bool AvailableAnimtionName(string animationName)
+    public virtual bool AvailableAnimationName(string animationName)
     {
         Spine.Animation anim = modelSkeleton.state.Data.skeletonData.FindAnimation(animationName);
         if (anim == null)
@@ -200,12 +200,12 @@ public class TObject : MonoBehaviour
         return true;
     }
 
-    public virtual Spine.TrackEntry PlayAnimtion(string animationName, bool loop = false)
+    public virtual Spine.TrackEntry PlayAnimation(string animationName, bool loop = false)
     {
         return modelSkeleton.state.SetAnimation(0, animationName, loop);
     }
 
-    public virtual Spine.TrackEntry PlayAnimtionQued(string animationName, bool loop = false, int delayTime = 0)
+    public virtual Spine.TrackEntry PlayAnimationQueued(string animationName, bool loop = false, int delayTime = 0)
     {
         return modelSkeleton.state.AddAnimation(0, animationName, loop, delayTime);
     }

@@ -24,7 +24,7 @@ public class CState_Hunter_Attack : CState_Hunter_Base
 
 	public override void OnEnter ()
 	{
-		TrackEntry trackEntry = ownerHunter.PlayAnimtion("fire", false);
+		TrackEntry trackEntry = ownerHunter.PlayAnimation("fire", false);
 		if( ownerHunter.hunterRecord.GetEquipWeapon().attackSound != string.Empty )
 		{
 			SoundManager.instance.PlayUISound(SoundManager.SoundType.weapon, ownerHunter.hunterRecord.GetEquipWeapon().attackSound);

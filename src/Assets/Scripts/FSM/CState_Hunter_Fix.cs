@@ -18,7 +18,7 @@ public class CState_Hunter_Fix : CState_Hunter_Base
 
 	public override void OnEnter ()
 	{
-		ownerHunter.PlayAnimtion("fix", true);
+		ownerHunter.PlayAnimation("fix", true);
 		SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.repair.ToString());
 		mStateTimer = 0;
 		mStateTime = ownerFSM.ownerObject.currentFSMMsg.mStateTotalTime;

@@ -14,7 +14,7 @@ public class CState_Hunter_Idle : CState_Hunter_Base
 
 	public override void OnEnter ()
 	{
-		ownerHunter.PlayAnimtion("idle", true);
+		ownerHunter.PlayAnimation("idle", true);
 		hunterMessageCnt = 0;
 		stateStepID = STATE_STEP.STATE_STEP_UPDATE;
 	}

@@ -15,14 +15,14 @@ public class CState_Hunter_Ready : CState_Hunter_Base
 
 	public override void OnEnter ()
 	{
-		if( ownerHunter.AvailableAnimtionName("ready_start") == true)
+		if( ownerHunter.AvailableAnimationName("ready_start") == true)
 		{
-			ownerHunter.PlayAnimtion("ready_start", false);
-			ownerHunter.PlayAnimtionQued("ready", true);
+			ownerHunter.PlayAnimation("ready_start", false);
+			ownerHunter.PlayAnimationQueued("ready", true);
 		}
 		else
 		{
-			ownerHunter.PlayAnimtion("ready", true);
+			ownerHunter.PlayAnimation("ready", true);
 		}
 
 		stateStepID = STATE_STEP.STATE_STEP_UPDATE;

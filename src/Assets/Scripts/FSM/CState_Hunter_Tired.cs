@@ -24,14 +24,14 @@ public class CState_Hunter_Tired : CState_Hunter_Base
 			SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.tired_jeff.ToString());
 		}
 
-		if( ownerHunter.AvailableAnimtionName("tired_start") == true)
+		if( ownerHunter.AvailableAnimationName("tired_start") == true)
 		{
-			ownerHunter.PlayAnimtion("tired_start", false);
-			ownerHunter.PlayAnimtionQued("tired", true);
+			ownerHunter.PlayAnimation("tired_start", false);
+			ownerHunter.PlayAnimationQueued("tired", true);
 		}
 		else
 		{
-			ownerHunter.PlayAnimtion("tired", true);
+			ownerHunter.PlayAnimation("tired", true);
 		}
 		stateStepID = STATE_STEP.STATE_STEP_UPDATE;
 	}

@@ -36,7 +36,7 @@ public class CState_Monster_Attack : CState_Monster_base
 
 	public override void OnEnter ()
 	{
-		TrackEntry trackEntry = ownerMonster.PlayAnimtion("attack", false);
+		TrackEntry trackEntry = ownerMonster.PlayAnimation("attack", false);
 
 		if( ownerMonster.monsterData.attackSound != string.Empty )
 		{

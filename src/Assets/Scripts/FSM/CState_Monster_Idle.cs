@@ -10,10 +10,10 @@ public class CState_Monster_Idle : CState_Monster_base {
         } else if(ownerMonster.isBoss) {
             if(ownerMonster.isStartBossTime) {
                 CFSM.SendFSMMessage(ownerMonster, FSM_INPUT.FSM_INPUT_ID_ATTACK);
-            } else if(ownerMonster.AvailableAnimtionName("idle_end")) {
+            } else if(ownerMonster.AvailableAnimationName("idle_end")) {
                 if(!isEnd) {
 
-                    Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
+                    Spine.TrackEntry trackEntry = ownerMonster.PlayAnimation("idle_end", false);
                     
                     if(trackEntry != null) {
                         isEnd = true;
@@ -25,10 +25,10 @@ public class CState_Monster_Idle : CState_Monster_base {
             } else {
                 CFSM.SendFSMMessage(ownerMonster, FSM_INPUT.FSM_INPUT_ID_MOVE);
             }
-        } else if(ownerMonster.AvailableAnimtionName("idle_end")) {
+        } else if(ownerMonster.AvailableAnimationName("idle_end")) {
             if(!isEnd) {
 
-                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle_end", false);
+                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimation("idle_end", false);
                 if(trackEntry != null) {
                     isEnd = true;
                     trackEntry.End += trackEntry_End;
@@ -51,15 +51,15 @@ public class CState_Monster_Idle : CState_Monster_base {
 
         var totalTime = 0f;
 
-        if(ownerMonster.AvailableAnimtionName("idle")) {
-            if(ownerMonster.AvailableAnimtionName("idle_start")) {
-                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle_start", false);
+        if(ownerMonster.AvailableAnimationName("idle")) {
+            if(ownerMonster.AvailableAnimationName("idle_start")) {
+                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimation("idle_start", false);
                 totalTime += trackEntry.endTime;
 
-                trackEntry = ownerMonster.PlayAnimtionQued("idle", true);
+                trackEntry = ownerMonster.PlayAnimationQueued("idle", true);
                 totalTime += trackEntry.endTime;
             } else {
-                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimtion("idle", true);
+                Spine.TrackEntry trackEntry = ownerMonster.PlayAnimation("idle", true);
                 totalTime += trackEntry.endTime;
             }
 
@@ -93,7 +93,7 @@ public class CState_Monster_Idle : CState_Monster_base {
     public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nextStateID) {
         nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-        if(nextStateID == FSM_STATE.FSM_STATE_ID_IDLE && !ownerMonster.AvailableAnimtionName("idle")) {
+        if(nextStateID == FSM_STATE.FSM_STATE_ID_IDLE && !ownerMonster.AvailableAnimationName("idle")) {
             return false;
         }
 

@@ -9,7 +9,7 @@ public class CState_Monster_Walk : CState_Monster_base {
     }
 
     public override void OnEnter() {
-        ownerMonster.PlayAnimtion("walk", true);
+        ownerMonster.PlayAnimation("walk", true);
         stateStepID = STATE_STEP.STATE_STEP_UPDATE;
     }
 
@@ -28,7 +28,7 @@ public class CState_Monster_Walk : CState_Monster_base {
     public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nextStateID) {
         nextStateID = (FSM_STATE)FSMMsg.mInputID;
 
-        if(nextStateID == FSM_STATE.FSM_STATE_ID_IDLE && !ownerMonster.AvailableAnimtionName("idle")) {
+        if(nextStateID == FSM_STATE.FSM_STATE_ID_IDLE && !ownerMonster.AvailableAnimationName("idle")) {
             return false;
         }
 
