@@ -5,7 +5,7 @@ using Xunit;
 public class DataTests : GameTest
 {
     [Fact]
-    public void TablesAndLanguageLoadAndAnswerTheLookupsTheJobsUse()
+    public void TablesAndLanguageLoadAndAnswerTheLookupsTheGameUses()
     {
         GameSystem.Instance.TableLoad();
         LangPack.LoadTable();

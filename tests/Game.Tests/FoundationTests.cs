@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The frame loop, the FSM's enums, Util, Aes and the list base that every job rests on.
+// The frame loop, the FSM's enums, Util, Aes and the list base that the game rests on.
 public class FoundationTests : GameTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// J3-J10: the hunt, through the host's scene and the frame loop, as a player plays it.
+// The hunt, through the host's scene and the frame loop, as a player plays it.
 public class HuntTests : GameTest
 {
     const int Boar = 1, Bear = 3, Squirrel = 0, Flamingo = -1;
@@ -43,7 +43,6 @@ public class HuntTests : GameTest
         return m;
     }
 
-    // J3
     [Fact]
     public void MonstersSpawnOnTheTimerAndWalkTheirLinesIdlingNowAndThenUntilTheyRunAway()
     {
@@ -84,7 +83,6 @@ public class HuntTests : GameTest
         Assert.True(Comes(Flamingo));
     }
 
-    // J4
     [Fact]
     public void ATouchAimsAndReleasingOverAMonsterFiresAtIt()
     {
@@ -133,7 +131,6 @@ public class HuntTests : GameTest
         Assert.Equal(FSM_STATE.FSM_STATE_ID_IDLE, hunter.currentState);
     }
 
-    // J5
     [Fact]
     public void JeffShootsTheHurtMonsterFirstElseTheWeakestInSight()
     {
@@ -153,7 +150,6 @@ public class HuntTests : GameTest
         Assert.Same(boar, ObjectManager.Instance.GetAttackTarget());     // then the weakest in sight
     }
 
-    // J6
     [Fact]
     public void AKillDropsLootThatTheHudShowsAndTheBoosterDoublesOnlyWhenBought()
     {
@@ -180,7 +176,6 @@ public class HuntTests : GameTest
         Assert.Contains(Kill(), new[] { 2 * drop, 3 * drop });
     }
 
-    // J7
     [Fact]
     public void ReachingTheHuntingPointsClearsTheStageHealsSavesAndStartsTheNext()
     {
@@ -220,7 +215,6 @@ public class HuntTests : GameTest
         Assert.Equal("main_bgm_3", SoundManager.instance.bgmSource.clip.name);
     }
 
-    // J8 and J9
     [Fact]
     public void TheBossComesWithItsWarningHitsTheWallInItsTimeAndWalksOffWhenTimeRunsOut()
     {
@@ -304,7 +298,6 @@ public class HuntTests : GameTest
         Assert.Equal(FSM_STATE.FSM_STATE_ID_IDLE, jeff.currentState);
     }
 
-    // J10
     [Fact]
     public void SpeechBubblesShowOneAtATimeInTurn()
     {
@@ -327,7 +320,7 @@ public class HuntTests : GameTest
         Assert.DoesNotContain("hunter_tip_message", messages.hunterPopup.textLabel.text);
     }
 
-    // the rules under the jobs
+    // the rules under the hunt
     [Fact]
     public void HunterStatesRefuseWhatTheyMustRefuse()
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// J11-J18: MainUI's lists, a tab opened and a row's button clicked as a player does.
+// MainUI's lists, a tab opened and a row's button clicked as a player does.
 public class ListTests : GameTest
 {
     public ListTests()
@@ -18,7 +18,6 @@ public class ListTests : GameTest
 
     static Loading Overlay() { return Object.FindObjectOfType<Loading>(); }
 
-    // J11
     [Fact]
     public void AStatUpgradeIsEnabledWhenAffordableAndSpendsRaisesAndRefreshes()
     {
@@ -56,7 +55,6 @@ public class ListTests : GameTest
         Assert.Equal(100000, UserRecord.wealthRecord.meet);
     }
 
-    // J12
     [Fact]
     public void SkillsRaiseTheirLevelsUntilALevelWaitsForItsStage()
     {
@@ -85,7 +83,6 @@ public class ListTests : GameTest
         Assert.Equal("wall_10", scene.wallUI.wall.wallTexture.mainTexture.name);
     }
 
-    // J13
     [Fact]
     public void GearIsBoughtInTurnThenEquippedOnTheHunterWhoseTabIsOpen()
     {
@@ -115,7 +112,6 @@ public class ListTests : GameTest
         Assert.Equal(1, UserRecord.hunterRecord.GetEquipWeapon().weaponID);
     }
 
-    // J14
     void OpenTimeMachine()
     {
         ClickRow("Time Machine");
@@ -168,7 +164,6 @@ public class ListTests : GameTest
         Assert.Equal("1", TimeMachineStage());
     }
 
-    // J15
     [Fact]
     public void AStorePurchaseAnswersUnpaidAndGivesNothingUnlessTheStoreSaysPaid()
     {
@@ -208,7 +203,6 @@ public class ListTests : GameTest
         Assert.Contains("GPA", order);
     }
 
-    // J16
     [Fact]
     public void TheFreeVideoGivesAGodStoneOnlyWhenAnAdIsReadyAndWatched()
     {
@@ -227,7 +221,6 @@ public class ListTests : GameTest
         Assert.Equal(1, UserRecord.huntingRecord.adShowCount);
     }
 
-    // J17
     [Fact]
     public void GoldIsExchangedForGodStonesOnlyWhenThereIsEnough()
     {
@@ -242,7 +235,6 @@ public class ListTests : GameTest
         Assert.Equal(1, UserRecord.wealthRecord.godStone);
     }
 
-    // J18
     [Fact]
     public void AQuestRowTracksItsGoalAndIsClaimedTierByTierToComplete()
     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J19-J27: the options menu and saving, as a player uses them.
+// The options menu and saving, as a player uses them.
 public class MenuTests : GameTest
 {
     public MenuTests()
@@ -12,7 +12,6 @@ public class MenuTests : GameTest
         Seconds(0.4f);
     }
 
-    // J19
     [Fact]
     public void TheMenuOpensShowsTheCreditsAndCloses()
     {
@@ -26,7 +25,6 @@ public class MenuTests : GameTest
         Assert.False(scene.menuUI.gameObject.activeSelf);
     }
 
-    // J20
     [Fact]
     public void TheLanguageButtonSwitchesEveryTextAndTheButton()
     {
@@ -40,7 +38,6 @@ public class MenuTests : GameTest
         Assert.Equal(title, Rows()[0].titleLabel.text);
     }
 
-    // J21
     [Fact]
     public void MusicAndSoundToggleAndAreKept()
     {
@@ -57,7 +54,6 @@ public class MenuTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("SFXOn"));
     }
 
-    // J22 and J23
     [Fact]
     public void ACloudBackupIsRestoredLater()
     {
@@ -81,7 +77,6 @@ public class MenuTests : GameTest
         Assert.True(StageManager.Instance.isStart);
     }
 
-    // J24
     [Fact]
     public void RestoringPurchasesRefreshesTheLists()
     {
@@ -89,7 +84,6 @@ public class MenuTests : GameTest
         Assert.Empty(EngineLoop.Errors);
     }
 
-    // J25 and J26
     [Fact]
     public void RankAchievementsAndLinksGoToTheirServices()
     {
@@ -102,7 +96,6 @@ public class MenuTests : GameTest
         Assert.Contains("market://details", Printed(() => Click("ReviewButton")));
     }
 
-    // J27
     [Fact]
     public void ProgressIsSavedOnPauseAndLoadedAtTheNextStart()
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules J20-J23 and J27 rest on: the records' save data, the cloud export, the language and sound settings.
+// The rules the menu and saving rest on: the records' save data, the cloud export, the language and sound settings.
 public class RecordTests : GameTest
 {
     // progress in every field of every record

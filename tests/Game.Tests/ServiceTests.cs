@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Sound = SoundManager.SoundType;
 
-// S1-S6: the services the game's classes call, called as they call them.
+// The services the game's classes call, called as they call them.
 public class ServiceTests : GameTest
 {
     // an atlas prefab at Atlas/{name}/{type}, as NGUI keeps them
@@ -28,7 +28,6 @@ public class ServiceTests : GameTest
         Program.Click(popup.GetComponentsInChildren<UIButton>().First(b => b.name == button));
     }
 
-    // S1
     [Fact]
     public void ALanguageChangeReachesEveryLocalisedLabelSpriteAndAtlas()
     {
@@ -56,7 +55,6 @@ public class ServiceTests : GameTest
         }
     }
 
-    // S2
     [Fact]
     public void SoundsPlayOnPooledObjectsThatReturnWhenTheClipEnds()
     {
@@ -93,7 +91,6 @@ public class ServiceTests : GameTest
         Assert.True(sound.bgmSource.isPlaying);
     }
 
-    // S3
     [Fact]
     public void EachEffectGoesBackToThePoolWhenItEnds()
     {
@@ -118,7 +115,6 @@ public class ServiceTests : GameTest
         Assert.Same(wealth, pool.ShowObject(EffectType.wealthEffect));              // taken again from the pool
     }
 
-    // S4
     [Fact]
     public void PopupsStackAndTheirButtonsRunTheirActions()
     {
@@ -154,7 +150,6 @@ public class ServiceTests : GameTest
         Assert.Empty(PopupUI.popupStack);
     }
 
-    // S5
     [Fact]
     public void TheLoadingOverlayStaysWhileANameHoldsItAndBlocksUiInput()
     {
@@ -180,7 +175,6 @@ public class ServiceTests : GameTest
         Assert.True(overlay == null);
     }
 
-    // S6
     [Fact]
     public void AssetsAreCachedByPathAndAtlasesFoundByNameAndType()
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// S10-S15: fades, the Highbrow bridge, the axis controller, the Spine wrapper and the digit and layout widgets,
+// Fades, the Highbrow bridge, the axis controller, the Spine wrapper and the digit and layout widgets,
 // each built as a prefab in a scene would carry it.
 public class ServiceWidgetTests : GameTest
 {
@@ -14,7 +14,6 @@ public class ServiceWidgetTests : GameTest
         return go.AddComponent<T>();
     }
 
-    // S10
     [Fact]
     public void FadeInOutTargetFadesInThenOutAndCallsBackAfterEach()
     {
@@ -31,7 +30,6 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(new[] { 1f, 0f }, alphaAtCall.ConvertAll(a => (float)Math.Round(a, 3)));
     }
 
-    // S11
     [Fact]
     public void HighbrowReachesTheAndroidBridgeAndRunsTheNativeCallbacks()
     {
@@ -61,7 +59,7 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(new[] { "init", "notice", "exit" }, calls);
     }
 
-    // S11: the signature decides whether the native login counts
+    // the signature decides whether the native login counts
     [Fact]
     public void HighbrowLoginNeedsTheMatchingSignature()
     {
@@ -85,7 +83,6 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal("token", highbrow.accessToken);
     }
 
-    // S12
     [Fact]
     public void AxisControllerTurnsADragIntoAxisMovesAndAFlickIntoASwipe()
     {
@@ -113,7 +110,6 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(0f, axis.AxisX);
     }
 
-    // S13
     [Fact]
     public void SpineAnimationManagerPlaysQueuesPausesStopsAndReportsEventsAndEnds()
     {
@@ -155,7 +151,7 @@ public class ServiceWidgetTests : GameTest
         Assert.False(skeleton.enabled);
     }
 
-    // S14: material-UV digits, right aligned from the ones digit, unused digits scaled away
+    // material-UV digits, right aligned from the ones digit, unused digits scaled away
     [Fact]
     public void NumberLabelPlacesItsDigitsAndFades()
     {
@@ -184,7 +180,7 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(Vector3.zero, digits[1].transform.localScale);
     }
 
-    // S14: NGUI sprite digits from the ones digit leftwards, rolled until each lands on its digit
+    // NGUI sprite digits from the ones digit leftwards, rolled until each lands on its digit
     [Fact]
     public void SpriteTableShowsANumberCentredAndRollsItsDigits()
     {
@@ -213,7 +209,7 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(new[] { "score_num_2", "score_num_4" }, new[] { table.spriteItemArray[0].SpriteImage.spriteName, table.spriteItemArray[1].SpriteImage.spriteName });
     }
 
-    // S14: the slider crops and shrinks its texture toward its aligned side
+    // the slider crops and shrinks its texture toward its aligned side
     [Fact]
     public void TextureSliderCropsTowardItsSide()
     {
@@ -236,7 +232,6 @@ public class ServiceWidgetTests : GameTest
         Assert.Equal(0.25f, right.SliderImg.uvRect.width);
     }
 
-    // S15
     [Fact]
     public void AlignToolsLaysItemsEdgeToEdgeByTheirPivots()
     {

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J1/J2: boot to the title, then start playing.
+// Boot to the title, then start playing.
 public class StartTests : GameTest
 {
     [Fact]
