@@ -146,7 +146,7 @@ public class HuntTests : GameTest
         Assert.True(jeff.hp < jeffHp);
 
         bear.OnDamage(1000, false, bear.transform.position);
-        MonsterObject bear2 = Spawn(Bear, StageData.AppearGroup.Group_C);
+        Spawn(Bear, StageData.AppearGroup.Group_C);
         Assert.Same(boar, ObjectManager.Instance.GetAttackTarget());     // then the weakest in sight
     }
 
