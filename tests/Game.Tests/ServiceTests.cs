@@ -23,11 +23,6 @@ public class ServiceTests : GameTest
         return go.GetComponent<T>();
     }
 
-    static void Press(PopupUI popup, string button)
-    {
-        Program.Click(popup.GetComponentsInChildren<UIButton>().First(b => b.name == button));
-    }
-
     [Fact]
     public void ALanguageChangeReachesEveryLocalisedLabelSpriteAndAtlas()
     {
@@ -131,7 +126,7 @@ public class ServiceTests : GameTest
         PopupUI.HidePopup();                                        // the back key cancels the top one
         Seconds(0.4f);
         Assert.Equal(new[] { yesNo }, PopupUI.popupStack);
-        Press(yesNo, "OKButton");
+        Click("OKButton");
         Seconds(0.4f);
         Assert.Equal("closed,yes,", done);
         Assert.Empty(PopupUI.popupStack);
