@@ -259,7 +259,7 @@ public class ServiceWidgetTests : GameTest
         Frames(1);
 
         // 40 + 40 + 15*2 wide, centred on the row: left edge, centre, right edge
-        row.SetAllign();
+        row.SetAlign();
         Assert.Equal(new[] { -55f, 5f, 55f }, new[] { sprite.transform.localPosition.x, label.transform.localPosition.x, texture.transform.localPosition.x });
         Assert.Same(row, label.alignTools);
 

@@ -202,7 +202,7 @@ public class HAObject : ListObjectBase {
 		}
 
 		lockPanel.SetActive (isLockedItem);
-		ItemDescAlign.SetAllign(); 
+		ItemDescAlign.SetAlign(); 
 	}
 
 	public void OnClickItemBuy()
@@ -341,7 +341,7 @@ public class HAObject : ListObjectBase {
 			break;
 		}
 
-		descAlign.SetAllign ();
+		descAlign.SetAlign ();
 
 		bool isBuyLimit = pCount >= productData.buyCount;
 		long itemPrice_meet = productData.GetPriceMeet (pCount);
@@ -731,7 +731,7 @@ public class HAObject : ListObjectBase {
 
 		lvLabel.text = string.Format ("{0}", qdGrade + 1);
 
-		titleAlign.SetAllign ();
+		titleAlign.SetAlign ();
 
 		haBtn.SetQuestAndShopBtn (isEndQuest, isEndQuest ? 0 : questData.rewardMeet[qdGrade].Get(), isEndQuest ? 0 : questData.rewardGold[qdGrade].Get(), isEndQuest ? 0 : questData.rewardGodStone[qdGrade].Get(), delegate {
 			_OnClickQuestBtn();

@@ -243,7 +243,7 @@ public class PopupUI : MonoBehaviour
             }
             if (imgAlign != null)
             {
-                imgAlign.SetAllign();
+                imgAlign.SetAlign();
             }
 
             // 2015.09.05 구매 버튼시 영어 설명 팝업 버그 수정 ( 한글 상태에서 ) 

@@ -1,10 +1,10 @@
-// The game's own row layout: SetAllign lines up its active AlignItem children
+// The game's own row layout: SetAlign lines up its active AlignItem children
 // left to right in child order, the row centred on this object, each item placed by its pivot margins.
 using UnityEngine;
 
 public class AlignTools : MonoBehaviour
 {
-	public void SetAllign()
+	public void SetAlign()
 	{
 		AlignItem[] items = new AlignItem[transform.childCount];
 		float totalWidth = 0;

@@ -243,7 +243,7 @@ public class HAListBtn : MonoBehaviour
             // price 2개 - 작은크기
             miniPriceImg2.spriteName = wealthName[0];
             miniPriceLabel2.text = string.Format("{0}", wealthVal[0]);
-            miniPriceObj2.SetAllign();
+            miniPriceObj2.SetAlign();
 
         }
         else
@@ -304,11 +304,11 @@ public class HAListBtn : MonoBehaviour
 
                 miniPriceImg.spriteName = wealthName[0];
                 miniPriceLabel.text = string.Format("{0}", wealthValStr[0]);
-                miniPriceObj.SetAllign();
+                miniPriceObj.SetAlign();
 
                 miniPriceImg2.spriteName = wealthName[1];
                 miniPriceLabel2.text = string.Format("{0}", wealthValStr[1]);
-                miniPriceObj2.SetAllign();
+                miniPriceObj2.SetAlign();
             }
             else
             {
@@ -316,11 +316,11 @@ public class HAListBtn : MonoBehaviour
                 miniPriceObj.gameObject.SetActive(false);
                 miniPriceObj2.gameObject.SetActive(false);
                 priceObj.gameObject.SetActive(true);
-                priceObj.SetAllign();
+                priceObj.SetAlign();
 
                 priceImg.spriteName = wealthName[0];
                 priceLabel.text = string.Format("{0}", wealthValStr[0]);
-                priceObj.SetAllign();
+                priceObj.SetAlign();
             }
         }
     }
