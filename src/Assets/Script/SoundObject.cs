@@ -8,7 +8,7 @@ public class SoundObject : MonoBehaviour
 
 	Action m_endAction;
 
-    public bool PlaySound(AudioClip audioClip, Action endAction, float volum = 1.0f, bool isLoop = false)
+    public bool PlaySound(AudioClip audioClip, Action endAction, float volume = 1.0f, bool isLoop = false)
     {
         
         if (audioSource == null)
@@ -16,7 +16,7 @@ public class SoundObject : MonoBehaviour
         
         m_endAction = endAction;
         audioSource.clip = audioClip;
-        audioSource.volume = volum;
+        audioSource.volume = volume;
         audioSource.loop = isLoop;
         audioSource.Play();
 
@@ -27,11 +27,11 @@ public class SoundObject : MonoBehaviour
         }
         return true;
     }
-    public bool PlaySound(string soundPath, Action endAction, float volum = 1.0f, bool isLoop = false)
+    public bool PlaySound(string soundPath, Action endAction, float volume = 1.0f, bool isLoop = false)
     {
         AudioClip audioClip = ResourcesManager.LoadAsset<AudioClip>(soundPath);
 
-        return PlaySound(audioClip, endAction, volum, isLoop);
+        return PlaySound(audioClip, endAction, volume, isLoop);
     }
 
 	private IEnumerator AutoStopSound()

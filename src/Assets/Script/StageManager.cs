@@ -111,7 +111,7 @@ public class StageManager : SA_Singleton<StageManager>
 
     int flamingoCnt;
     bool respawnSquirrel;
-    bool respawnFlamngo;
+    bool respawnFlamingo;
 
     private void _LoadCurrentStageInfo(bool mapChangeCheck = false)
     {
@@ -192,17 +192,17 @@ public class StageManager : SA_Singleton<StageManager>
 
                     MonsterObject mo = null;
                     CheckSquirrel();
-                    CheckFlamngol();
+                    CheckFlamingo();
 
-                    if ((!respawnSquirrel && !respawnFlamngo) || respawnArray[respawnIndex].monsterData.isBoss) {
+                    if ((!respawnSquirrel && !respawnFlamingo) || respawnArray[respawnIndex].monsterData.isBoss) {
                         mo = ObjectManager.Instance.RespawnMonster(respawnArray[respawnIndex], mCurrentStageData.maxAppearCount);
                     } else {
 
-                        if (respawnFlamngo && Util.Rand(0, 1) != 0) {
+                        if (respawnFlamingo && Util.Rand(0, 1) != 0) {
                             mo = ObjectManager.Instance.RespawnMonster(Flamingo, 999);
                             flamingoCnt--;
                             if (flamingoCnt <= 0)
-                                respawnFlamngo = false;
+                                respawnFlamingo = false;
                         } else if (respawnSquirrel) {
                             mo = ObjectManager.Instance.RespawnMonster(Squirrel, 999);
                             respawnSquirrel = false;
@@ -252,9 +252,9 @@ public class StageManager : SA_Singleton<StageManager>
         return respawnSquirrel;
     }
 
-    private bool CheckFlamngol()
+    private bool CheckFlamingo()
     {
-        if (respawnFlamngo == false) {
+        if (respawnFlamingo == false) {
             int checkTime = 120;
             if (UserRecord.huntingRecord.stageLv <= 200) {
                 checkTime = 300;
@@ -263,10 +263,10 @@ public class StageManager : SA_Singleton<StageManager>
             } else if (UserRecord.huntingRecord.stageLv <= 600) {
                 checkTime = 150;
             }
-            respawnFlamngo = ((respawnCount + 1) % checkTime == 0);
-            if (respawnFlamngo)
+            respawnFlamingo = ((respawnCount + 1) % checkTime == 0);
+            if (respawnFlamingo)
                 flamingoCnt = Util.Rand(1, 3);
         }
-        return respawnFlamngo;
+        return respawnFlamingo;
     }
 }

@@ -56,9 +56,9 @@ public class PlayerPrefsManager
 		}
 	}
 
-	public static void SetShowTimeForAD(DateTime showTIme){
-		showTimeForAD = showTIme;
-		PlayerPrefs.SetString("showTimeForAD", showTIme.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
+	public static void SetShowTimeForAD(DateTime showTime){
+		showTimeForAD = showTime;
+		PlayerPrefs.SetString("showTimeForAD", showTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
 	}
 
     public static int GetLang()

@@ -93,7 +93,7 @@ public static class LangPack
 			return true;
 		}
 		
-		if (!VarifyKey(inputData[0]))
+		if (!VerifyKey(inputData[0]))
 		{
 			return false;
 		}
@@ -183,7 +183,7 @@ public static class LangPack
 		}
 	}
 
-	public static bool VarifyKey(string keyValue)
+	public static bool VerifyKey(string keyValue)
 	{
 		if (keyValue == null) return false;
 		if (keyValue == string.Empty) return false;
