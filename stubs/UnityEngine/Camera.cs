@@ -23,7 +23,6 @@ namespace UnityEngine
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);   // normalized viewport
         public Color backgroundColor { get; set; }
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         float PixelW { get { return rect.width * Screen.width; } }
         float PixelH { get { return rect.height * Screen.height; } }

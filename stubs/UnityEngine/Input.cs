@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -26,7 +25,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-        public static Touch GetTouch(int index) { return s_touches[index]; }
 
         public static Vector3 mousePosition { get { return s_mousePosition; } }
         public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Log10(float f) { return (float)Math.Log10(f); }
 
-        public static float Floor(float f) { return (float)Math.Floor(f); }
         // Unity rounds halves to even (Math.Round).
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }

@@ -56,7 +56,6 @@ namespace UnityEngine
             if (!ReferenceEquals(routine, null) && ReferenceEquals(routine.m_owner, this)) routine.Stop();
         }
 
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }

@@ -19,7 +19,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public int GetInstanceID() { return m_id; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
