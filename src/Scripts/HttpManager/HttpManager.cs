@@ -250,7 +250,7 @@ public class HttpManager : MonoBehaviour
             }
             else
             {
-                Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwForm.data + " Header : " + GetHeader());
+                Log.i(Log.Category.Http, "[HttpManager->_download] queue:" + queue + " wwwForm.data : " + wwwForm.data + " Header : " + GetHeader());
                 download = queue.Method == Method.Get ? new WWW(url + "?" + System.Text.Encoding.UTF8.GetString(wwwForm.data)) : new WWW(url, wwwForm.data, GetHeader());
             }
         }
